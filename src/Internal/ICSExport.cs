@@ -1,0 +1,271 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+
+#nullable disable
+namespace Syncfusion.Blazor.Schedule.Internal
+{
+/// <summary>
+/// Class for Schedule ICS export.
+/// </summary>
+/// <seealso cref="SfSchedule{TValue}" />
+internal class ICSExport<TValue>
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="ICSExport{TValue}"/> class.
+    /// </summary>
+    /// <param name="baseParent">The Base Parent.</param>
+    public ICSExport(SfSchedule<TValue> baseParent)
+    {
+        this.parent = baseParent;
+    }
+
+    private SfSchedule<TValue> parent { get; set; }
+
+    /// <summary>Gets the value of the given property of the appointment, or an empty string.</summary>
+    internal static object GenerateKeyValue(string key, object swaAppointment)
+    {
+        try
+        {
+            Type myType = swaAppointment.GetType();
+            if (myType.GetProperty(key)?.GetValue(swaAppointment) != null)
+            {
+                return myType.GetProperty(key)?.GetValue(swaAppointment);
+            }
+            else
+            {
+                return string.Empty;
+            }
+        }
+        catch
+        {
+            return string.Empty;
+        }
+    }
+
+    private static string ICSBuilder(List<ICalEvent> eventCollection, string timezone = null)
+    {
+        StringBuilder builder = new StringBuilder();
+
+        builder = builder.AppendLine("BEGIN:VCALENDAR");
+        builder = builder.AppendLine("PRODID:-//Syncfusion Inc//Scheduler//EN");
+        builder = builder.AppendLine("VERSION:2.0");
+        builder = builder.AppendLine("CALSCALE:GREGORIAN");
+        builder = builder.AppendLine("METHOD:PUBLISH");
+        builder = builder.AppendLine("X-WR-CALNAME:Calender");
+        builder = builder.AppendLine("X-WR-TIMEZONE:" + timezone);
+
+        for (int i = 0; i < eventCollection.Count; i++)
+        {
+            builder = builder.Append(ICSBuildVEvent(eventCollection[i]));
+        }
+
+        builder = builder.AppendLine("END:VCALENDAR");
+
+        return builder.ToString();
+    }
+
+    private static string ICSBuildVEvent(ICalEvent eventData)
+    {
+        StringBuilder builder = new StringBuilder();
+
+        builder = builder.AppendLine("BEGIN:VEVENT");
+        if (!String.IsNullOrEmpty(eventData.DTStart))
+        {
+            builder = builder.AppendLine("DTSTART" +eventData.DTStart);
+        }
+
+        if (!String.IsNullOrEmpty(eventData.DTEnd))
+        {
+            builder = builder.AppendLine("DTEND" +eventData.DTEnd);
+        }
+
+        builder = builder.AppendLine("UID:" +eventData.UId);
+
+        if (!String.IsNullOrEmpty(eventData.RRule))
+        {
+            builder = builder.AppendLine("RRULE:" + eventData.RRule);
+        }
+
+        if (!String.IsNullOrEmpty(eventData.RecurrenceId))
+        {
+            builder = builder.AppendLine("RECURRENCE-ID" +eventData.RecurrenceId);
+        }
+
+        if (!string.IsNullOrEmpty(eventData.EXDATE))
+        {
+            string[] exDates = eventData.EXDATE.Split(",");
+            for (int exDateIndex = 0; exDateIndex < exDates.Length; exDateIndex++)
+            {
+                DateTime exceptionDateTime = Convert.ToDateTime(exDates[exDateIndex].Substring(0, 4) + "-" + exDates[exDateIndex].Substring(4, 2) + "-" + exDates[exDateIndex].Substring(6, 5) + ":" + exDates[exDateIndex].Substring(11, 2) + ":" + exDates[exDateIndex].Substring(13), CultureInfo.InvariantCulture);
+                builder = builder.AppendLine("EXDATE:" + ConvertToString(exceptionDateTime, false));
+            }
+        }
+
+        if (!string.IsNullOrEmpty(eventData.Summary))
+        {
+            builder = builder.AppendLine("SUMMARY:" + eventData.Summary);
+        }
+
+        if (!string.IsNullOrEmpty(eventData.Description))
+        {
+            builder = builder.AppendLine("DESCRIPTION:" + eventData.Description);
+        }
+
+        if (!String.IsNullOrEmpty(eventData.Location))
+        {
+            builder = builder.AppendLine("LOCATION:" + eventData.Location);
+        }
+
+        if (!string.IsNullOrEmpty(eventData.CustomField))
+        {
+            char[] list = new char[] { ',', ' ' };
+            string[] customFields = eventData.CustomField.Split(list);
+            for (int customIndex = 0; customIndex < customFields.Length; customIndex++)
+            {
+                builder = builder.AppendLine(customFields[customIndex]);
+            }
+        }
+
+        builder = builder.AppendLine("END:VEVENT");
+        return builder.ToString();
+    }
+
+    /// <summary>
+    /// Converts Datetime format to Table Datetime Format.
+    /// </summary>
+    /// <param name="date">Datetime to be converted.</param>
+    /// <param name="allDay">Specifies whether the event is all-day.</param>
+    /// <returns>Return Converted DateTime.</returns>
+    private static string ConvertToString(DateTime date, bool allDay)
+    {
+        if (allDay)
+        {
+            return date.Year.ToString(CultureInfo.InvariantCulture) +
+                GetProperValue(date.Month) +
+                GetProperValue(date.Day);
+        }
+
+        return date.Year.ToString(CultureInfo.InvariantCulture) +
+            GetProperValue(date.Month) +
+            GetProperValue(date.Day) +
+            "T" +
+            GetProperValue(date.Hour) +
+            GetProperValue(date.Minute) +
+            GetProperValue(date.Second);
+    }
+
+    /// <summary>
+    /// Get proper value.
+    /// </summary>
+    /// <param name="val">The int value.</param>
+    /// <returns>Returns string value.</returns>
+    private static string GetProperValue(int val)
+    {
+        if (val >= 10)
+        {
+            return val.ToString(CultureInfo.InvariantCulture);
+        }
+        else
+        {
+            return "0" + val.ToString();
+        }
+    }
+
+    public string ICSFile(IEnumerable dataSource, EventFieldsMapping fields, string timezone)
+    {
+        List<ICalEvent> events = new List<ICalEvent>();
+        Dictionary<string, string> recurrenceValues = new Dictionary<string, string>();
+        Dictionary<string, string> guidValues = new Dictionary<string, string>();
+        if (dataSource != null && fields != null)
+        {
+            foreach (var swaAppointment in dataSource)
+            {
+                ICalEvent data = new ICalEvent();
+                DateTime.TryParse(GenerateKeyValue(fields.EndTime, swaAppointment).ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime utcEndTime);
+                DateTime.TryParse(GenerateKeyValue(fields.StartTime, swaAppointment).ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime utcStartTime);
+                var swaStartTimezone = GenerateKeyValue(fields.StartTimezone, swaAppointment);
+                var swaEndTimezone = GenerateKeyValue(fields.EndTimezone, swaAppointment);
+                var startTimezone = (swaStartTimezone as string);
+                var endTimezone = (swaEndTimezone as string);
+                if (string.IsNullOrEmpty(swaStartTimezone as string))
+                {
+                    swaStartTimezone = timezone;
+                }
+
+                if (string.IsNullOrEmpty(swaEndTimezone as string))
+                {
+                    swaEndTimezone = timezone;
+                }
+
+                var swaIsAllDay = GenerateKeyValue(fields.IsAllDay, swaAppointment);
+                if (swaIsAllDay.Equals(true))
+                {
+                    data.DTStart = ";VALUE=DATE:" + ConvertToString(utcStartTime, true);
+                    data.DTEnd = ";VALUE=DATE:" + ConvertToString(utcEndTime, true);
+                }
+                else if (swaIsAllDay.Equals(false) && !string.IsNullOrEmpty(GenerateKeyValue(fields.RecurrenceRule, swaAppointment).ToString()))
+                {
+                    data.DTStart = ":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcStartTime, startTimezone, endTimezone), false);
+                    data.DTEnd = ":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcEndTime, startTimezone, endTimezone), false);
+                }
+                else
+                {
+                    data.DTStart = ";TZID=\"" + swaStartTimezone + "\":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcStartTime, startTimezone, endTimezone), false);
+                    data.DTEnd = ";TZID=\"" + swaEndTimezone + "\":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcEndTime, startTimezone, endTimezone), false);
+                }
+
+                var swaId = GenerateKeyValue(fields.Id, swaAppointment).ToString();
+                data.UId = string.IsNullOrEmpty(swaId) ? Guid.NewGuid().ToString() : swaId;
+                guidValues.TryAdd(swaId, data.UId);
+                data.Summary = GenerateKeyValue(fields.Subject, swaAppointment).ToString();
+                data.Description = GenerateKeyValue(fields.Description, swaAppointment).ToString();
+                data.Location = GenerateKeyValue(fields.Location, swaAppointment).ToString();
+                data.RRule = GenerateKeyValue(fields.RecurrenceRule, swaAppointment).ToString();
+                data.EXDATE = GenerateKeyValue(fields.RecurrenceException, swaAppointment).ToString();
+                var recurrenceValue = GenerateKeyValue(fields.RecurrenceID, swaAppointment).ToString();
+                recurrenceValues.Add(data.UId, recurrenceValue);
+                if (!string.IsNullOrEmpty(recurrenceValue))
+                {
+                    data.RecurrenceId = ";TZID=\"" + swaStartTimezone + "\":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcStartTime, startTimezone, endTimezone), swaIsAllDay.Equals(true));
+                }
+
+                var customType = swaAppointment.GetType();
+                var customProps = customType.GetProperties();
+                var customList = new List<string>();
+                PropertyInfo[] props = fields.GetType().GetProperties();
+                List<string> result = new List<string>();
+                foreach (PropertyInfo prop in props)
+                {
+                    result.Add(prop.Name);
+                }
+
+                foreach (PropertyInfo property in customProps)
+                {
+                    if (!result.Contains(property.Name))
+                    {
+                        customList.Add(property.Name.ToUpper(CultureInfo.InvariantCulture) + ":" + customType.GetProperty(property.Name.ToString()).GetValue(swaAppointment, null)?.ToString());
+                    }
+                }
+
+                data.CustomField = string.Join(",", customList);
+                events.Add(data);
+            }
+        }
+
+        for (int occurrenceIndex = 0; occurrenceIndex < events.Count; occurrenceIndex++)
+        {
+            if (!string.IsNullOrEmpty(recurrenceValues[events[occurrenceIndex].UId]))
+            {
+                string tempGuid = recurrenceValues[events[occurrenceIndex].UId];
+                events[occurrenceIndex].UId = guidValues[tempGuid];
+            }
+        }
+
+        return ICSBuilder(events, timezone);
+    }
+}
+}

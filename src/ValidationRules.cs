@@ -1,0 +1,8 @@
+using Syncfusion.Blazor.Internal;
+
+namespace Syncfusion.Blazor.Schedule
+{
+    public class ValidationRules : ValidationRuleBase
+    {
+    }
+}
