@@ -254,19 +254,3 @@ namespace Syncfusion.Blazor.Schedule.Internal
     }
 }
 }
-
-namespace Syncfusion.Blazor.Schedule
-{
-    /// <summary>
-    /// Represents the _Imports class.
-    /// </summary>
-    public class _Imports
-    {
-        /// <summary>
-        /// Generated initializer replacement.
-        /// </summary>
-        protected void Execute()
-        {
-        }
-    }
-}
