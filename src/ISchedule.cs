@@ -326,5 +326,20 @@ namespace Syncfusion.Blazor.Schedule
         [EditorBrowsable(EditorBrowsableState.Never)]
         ScheduleToolBar ScheduleToolBarRef { get; set; }
 
+        /// <summary>
+        /// Toggles the expand/collapse action of the resource row.
+        /// </summary>
+        Task ExpandCollapse(CellData resource, System.Text.Json.JsonElement eventSender);
+
+        /// <summary>
+        /// Opens the quick info popup.
+        /// </summary>
+        Task OpenQuickInfoPopup();
+
+        /// <summary>
+        /// Opens the event editor.
+        /// </summary>
+        Task OpenEditor(Guid eventGuid, bool isTapHold, bool isServerBinding);
+
     }
 }

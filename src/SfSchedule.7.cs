@@ -39,7 +39,7 @@ namespace Syncfusion.Blazor.Schedule
         /// <param name="resource">Specifies the resource.</param>
         /// <param name="eventSender">Specifies the event sender.</param>
         /// <returns>A Task representing the asynchronous operation.</returns>
-        async Task ISchedule.ExpandCollapse(Internal.CellData resource, JsonElement eventSender)
+        async Task ISchedule.ExpandCollapse(CellData resource, JsonElement eventSender)
         {
             // The spinner shown here is hidden at the end of the method on both paths, whether or
             // not a handler cancels the action.

@@ -60,8 +60,11 @@ namespace Syncfusion.Blazor.Schedule
     public sealed partial class SfSchedule<TValue> : SfBaseComponent, ISchedule
     {
 
-        /// <inheritdoc />
-        protected override async Task OnParametersSetAsync()
+        /// <summary>
+        /// Handles the property changes collected by OnScheduleParametersSetAsync.
+        /// </summary>
+        /// <returns>The task.</returns>
+        internal async Task OnPropertyChangeHandler()
         {
             // The flags are collected across all changed properties, so each follow-up action runs
             // at most once after the loop, however many properties changed together.
@@ -212,6 +215,13 @@ namespace Syncfusion.Blazor.Schedule
                     totalTask.OnCompleted(this.OnRefreshCompleted);
                 }
             }
+
+            // The adaptive toggle is sent only in grouped adaptive mode without the modal UI, and
+            // only once a dataId exists to address the script instance.
+            if (UIStateValues.IsGroupAdaptive && !EnableAdaptiveUIModal && dataId != null)
+            {
+                await InvokeMethod("sfBlazor.Schedule.toggleAdaptive", new object[] { this.dataId }).ConfigureAwait(true);
+            }
         }
 
         /// <summary>
@@ -266,44 +276,65 @@ namespace Syncfusion.Blazor.Schedule
         /// </summary>
         /// <param name="isRefreshResource">Specifies whether the resources are refreshed.</param>
         /// <returns>The task.</returns>
-        internal async Task RenderLayout(bool isRefreshResource)
+        internal async Task RenderLayout(bool isRefreshResource = true)
         {
-            // Loaded events are kept either while events are being refreshed or when the parameter
-            // handler marked the change as layout-only; otherwise the tooltip is closed and cached
-            // events are dropped.
-            if (!this.IsRefreshEvents && !this.UIStateValues.IsPreventDataFetch)
+            try
             {
-                if (this.EventTooltipRef != null)
+                // Loaded events are kept either while events are being refreshed or when the parameter
+                // handler marked the change as layout-only; otherwise the tooltip is closed and cached
+                // events are dropped.
+                if (!this.IsRefreshEvents && !this.UIStateValues.IsPreventDataFetch)
                 {
-                    await this.EventTooltipRef.Close().ConfigureAwait(true);
+                    if (this.EventTooltipRef != null)
+                    {
+                        await this.EventTooltipRef.Close().ConfigureAwait(true);
+                    }
+
+                    this.EventsData?.Clear();
+                    this.MoreEventPopupRef?.CurrentDayEvents?.Clear();
                 }
 
-                this.EventsData?.Clear();
-                this.MoreEventPopupRef?.CurrentDayEvents?.Clear();
-            }
-
-            // The active view is resolved again and adaptive grouping applied before resources are
-            // laid out, because both depend on the current view index and options.
-            this.SetActiveView(null);
-            this.SetGroupAdaptive();
-            if (this.ScheduleResources?.Count > 0 && this.ResourceBase != null)
-            {
-                this.ResourceBase.SetResourceCollection();
-                // Virtual scrolling restarts from the first resource, with nothing expanded, only
-                // when the caller asks for a resource refresh; plain re-renders keep the scroll
-                // state.
-                if (this.ActiveViewOptions.AllowVirtualScrolling && isRefreshResource)
+                // The active view is resolved again and adaptive grouping applied before resources are
+                // laid out, because both depend on the current view index and options.
+                this.SetActiveView(null);
+                this.SetGroupAdaptive();
+                if (this.ScheduleResources?.Count > 0 && this.ResourceBase != null)
                 {
-                    this.ResourceBase.isHorizontalScroll = false;
-                    this.ResourceBase.StartIndex = 0;
-                    this.ResourceBase.ExpandedResources?.Clear();
+                    this.ResourceBase.SetResourceCollection();
+                    // Virtual scrolling restarts from the first resource, with nothing expanded, only
+                    // when the caller asks for a resource refresh; plain re-renders keep the scroll
+                    // state.
+                    if (this.ActiveViewOptions.AllowVirtualScrolling && isRefreshResource)
+                    {
+                        this.ResourceBase.isHorizontalScroll = false;
+                        this.ResourceBase.StartIndex = 0;
+                        this.ResourceBase.ExpandedResources?.Clear();
+                    }
+                }
+
+                await Task.Yield();
+                // StateHasChanged is routed through InvokeAsync so it runs on the renderer's context
+                // after the yield.
+                await this.InvokeAsync(this.StateHasChanged).ConfigureAwait(true);
+
+                await RefreshLayout(isRefreshResource).ConfigureAwait(true);
+                // Yielding gives the render queued by RefreshLayout a chance to run before
+                // UpdateLayout calls into the script.
+                await Task.Yield();
+                if (isRefreshResource)
+                {
+                    await UpdateLayout().ConfigureAwait(true);
+                }
+
+                if (HeaderRef != null)
+                {
+                    await HeaderRef.RefreshOverflow().ConfigureAwait(true);
                 }
             }
-
-            await Task.Yield();
-            // StateHasChanged is routed through InvokeAsync so it runs on the renderer's context
-            // after the yield.
-            await this.InvokeAsync(this.StateHasChanged).ConfigureAwait(true);
+            catch (Exception ex) when (ex is TaskCanceledException or JSDisconnectedException)
+            {
+                return; // Catch block for cancelling the pending task while load component and navigate another page immediately.
+            }
         }
 
         /// <summary>
@@ -333,63 +364,6 @@ namespace Syncfusion.Blazor.Schedule
             // with no current action.
             await (this.CrudModule?.SaveEvent(appointment, isRecurrenceEvent ? CurrentAction.EditOccurrence : null)).ConfigureAwait(true);
         }
-
-        /// <summary>
-        /// Triggers the click action of an appointment.
-        /// </summary>
-        /// <param name="eventGuid">An event unique Guid</param>
-        /// <param name="mouseArgs">Gets the mouse action information (previous touch and current position of the touch).</param>
-        /// <param name="groupIndex">The group index value.</param>
-        /// <param name="isServerBinding">Specifies whether the event will bind with the server data binding.</param>
-        /// <param name="invokeAlone">Specifies whether the click is invoked alone.</param>
-        /// <returns>The task.</returns>
-        private async Task TriggerEventClick(Guid eventGuid, MouseEventArgs mouseArgs, int groupIndex, bool isServerBinding, bool invokeAlone)
-        {
-            // An unknown guid gives null, and then nothing is raised.
-            AppointmentData<TValue> eventObj = this.EventsData.TryGetValue(eventGuid, out AppointmentData<TValue> data) ? data : null;
-            // The click is handled only when the appointment also has its rendered list in
-            // TotalEventsToRender under its ID.
-            if (eventObj?.Event != null && this.TotalEventsToRender.TryGetValue(eventObj.ID, out List<AppointmentData<TValue>> events))
-            {
-                if (this.Delegates != null && this.Delegates.EventClicked.HasDelegate)
-                {
-                    // The EventClicked handler first receives the locally held appointment and its
-                    // rendered list.
-                    var invokeTask = this.InvokeEventClick(eventObj, events, invokeAlone, mouseArgs, groupIndex).ConfigureAwait(true);
-                    await invokeTask;
-                }
-
-                if (isServerBinding)
-                {
-                    // With server binding, EventsProvider is asked for the appointment, with the
-                    // Event of every rendered entry, the mouse data, group index and view type.
-                    var eventSettingTask = this.EventsProvider.GetEvent(eventObj.Event, events?.Select(data => data.Event).ToList(), mouseArgs, groupIndex, this.ActiveViewOptions.Type).ConfigureAwait(true);
-                    AppointmentData<TValue> eventSettingResult = await eventSettingTask;
-                    if (eventSettingResult?.Event != null)
-                    {
-                        // Without a handler or an active event, the click is replayed once with
-                        // server binding turned off, so the recursion goes only one level deep.
-                        if (this.Delegates == null || !this.Delegates.EventClicked.HasDelegate || this.ActiveEventData == null || this.ActiveEventData.Event == null)
-                        {
-                            await this.TriggerEventClick(eventGuid, mouseArgs, groupIndex, false, invokeAlone).ConfigureAwait(true);
-                        }
-                        else
-                        {
-                            await this.InvokeEventClick(eventSettingResult, events, invokeAlone, mouseArgs, groupIndex).ConfigureAwait(true);
-                        }
-
-                        if (this.Delegates != null && this.Delegates.EventClicked.HasDelegate)
-                        {
-                            // When a handler exists, it is invoked again with ActiveEventData and
-                            // its list read directly from TotalEventsToRender.
-                            var invokeTask = this.InvokeEventClick(this.ActiveEventData, this.TotalEventsToRender[this.ActiveEventData.ID], invokeAlone, mouseArgs, groupIndex).ConfigureAwait(true);
-                            await invokeTask;
-                        }
-                    }
-                }
-            }
-        }
-
 
         /// <summary>
         /// Called when [created].

@@ -295,24 +295,62 @@ namespace Syncfusion.Blazor.Schedule
             return option;
         }
 
+        internal override async Task OnAfterScriptRendered()
+        {
+            this.IsScriptLoaded = true;
+            bool isMobile = await this.SyncfusionService.IsDevice();
+            this.IsAdaptive = isMobile;
+            if (!this.IsAdaptive)
+            {
+                var result = await SfBaseUtils.InvokeMethod<DeviceMode>(this.JSRuntime, "sfBlazor.isDevice", Array.Empty<object>());
+                if (result != null)
+                {
+                    this.IsAdaptive = result.IsDevice;
+                }
+            }
+            if (this.IsAdaptive)
+            {
+                this.ScheduleClass = SfBaseUtils.AddClass(this.ScheduleClass, DEVICE);
+                bool prevIsGroupAdaptive = this.UIStateValues.IsGroupAdaptive;
+                SetGroupAdaptive();
+                if (this.UIStateValues.IsGroupAdaptive != prevIsGroupAdaptive)
+                {
+                    this.IsRefreshEvents = false;
+                    await this.RefreshLayout();
+                }
+                else
+                {
+                    this.HeaderRef?.RefreshToolbar(isAdaptive: true);
+                    this.EventTooltipRef?.CallStateHasChanged();
+                }
+            }
+            if (this.SyncfusionService.IsFirstBaseResource && CultureInfo.CurrentCulture.Name != "en-US")
+            {
+                this.SyncfusionService.IsFirstBaseResource = false;
+                await this.InvokeMethod("sfBlazor.Schedule.loadCldr", GlobalizeJsonGenerator.GetGlobalizeJsonString(CultureInfo.CurrentCulture));
+            }
+            if (this.IsRefreshEvents)
+            {
+                await this.EventBase.RefreshDataManager();
+                this.IsRefreshEvents = false;
+            }
+            await Task.Yield();
+            if (!IsDestroyed)
+            {
+                await this.InvokeMethod("sfBlazor.Schedule.initialize", dataId, Element, GetClientOption(), this.ActiveViewOptions, this.DotnetObjectReference);
+                await this.OnCreated().ConfigureAwait(true);
+            }
+            if (this.HeaderRef != null)
+            {
+                await this.HeaderRef.RefreshOverflow();
+            }
+        }
+
         async Task ISchedule.PropertyChanged()
         {
             // Lets holders of the ISchedule interface rerun the full OnParametersSetAsync logic,
             // as if new parameters had arrived.
             await OnParametersSetAsync().ConfigureAwait(true);
-        }
-
-        internal async Task OnPropertyChangeHandler()
-        {
-            // RenderLayout(false) re-renders the view and header overflow, but skips the resource
-            // column work and the script-side UpdateLayout.
-            await RenderLayout(false).ConfigureAwait(true);
-            // The adaptive toggle is sent only in grouped adaptive mode without the modal UI, and
-            // only once a dataId exists to address the script instance.
-            if (UIStateValues.IsGroupAdaptive && !EnableAdaptiveUIModal && dataId != null)
-            {
-                await InvokeMethod("sfBlazor.Schedule.toggleAdaptive", new object[] { this.dataId }).ConfigureAwait(true);
-            }
         }
 
         /// <summary>
@@ -321,30 +359,6 @@ namespace Syncfusion.Blazor.Schedule
         /// later refresh.
         /// </summary>
         private ImmutableDictionary<string, string> _cachedContentUpdateFlags;
-
-        internal async Task RenderLayout(bool isRefreshResource = true)
-        {
-            try
-            {
-                await RefreshLayout(isRefreshResource).ConfigureAwait(true);
-                // Yielding gives the render queued by RefreshLayout a chance to run before
-                // UpdateLayout calls into the script.
-                await Task.Yield();
-                if (isRefreshResource)
-                {
-                    await UpdateLayout().ConfigureAwait(true);
-                }
-
-                if (HeaderRef != null)
-                {
-                    await HeaderRef.RefreshOverflow().ConfigureAwait(true);
-                }
-            }
-            catch (Exception ex) when (ex is TaskCanceledException or JSDisconnectedException)
-            {
-                return; // Catch block for cancelling the pending task while load component and navigate another page immediately.
-            }
-        }
 
         internal async Task RefreshLayout(bool isRefreshResource = true)
         {

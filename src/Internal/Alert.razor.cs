@@ -13,7 +13,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor.Popups;
 using System;
 using System.Threading.Tasks;
-using static Syncfusion.Blazor.Schedule.ScheduleUtils;
+using static Syncfusion.Blazor.Schedule.Internal.ScheduleUtils;
 
 namespace Syncfusion.Blazor.Schedule.Internal
 {

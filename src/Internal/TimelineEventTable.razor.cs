@@ -8,6 +8,10 @@
  * slot positions, buffer flags, overlap indexes and "more" indicators. After the render that
  * follows a refresh, OnAfterRenderAsync tells the parent once that data is ready.
  */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Syncfusion.Blazor.Schedule;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using static Syncfusion.Blazor.Schedule.ScheduleUtils;
+using static Syncfusion.Blazor.Schedule.Internal.ScheduleUtils;
 namespace Syncfusion.Blazor.Schedule.Internal
 {
     /// <summary>

@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using System.Collections.Generic;
 using System.Linq;
-using static Syncfusion.Blazor.Schedule.ScheduleUtils;
+using static Syncfusion.Blazor.Schedule.Internal.ScheduleUtils;
 namespace Syncfusion.Blazor.Schedule.Internal
 {
     /// <summary>
