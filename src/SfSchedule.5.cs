@@ -252,7 +252,7 @@ namespace Syncfusion.Blazor.Schedule
             {
                 // When nothing is under the point, the result is a new default TValue, so callers
                 // cannot use null to detect a miss.
-                return new TValue();
+                return Activator.CreateInstance<TValue>();
             }
             // Regular appointments are looked up first; GUIDs not found there are searched in
             // BlockProcessed, the processed block events.

@@ -37,7 +37,7 @@ namespace Syncfusion.Blazor.Schedule
     /// The <c>SfSchedule</c> is a component that represents your appointments or events in a calendar view, and makes scheduling very easy.
     /// </summary>
     /// <typeparam name="TValue">Specifies the event model type.</typeparam>
-    public sealed partial class SfSchedule<TValue> : SfBaseComponent, ISchedule where TValue : class, new()
+    public sealed partial class SfSchedule<TValue> : SfBaseComponent, ISchedule
     {
         internal ElementReference Element;
 

@@ -28,7 +28,6 @@ using Syncfusion.Blazor;
 using Syncfusion.Blazor.Internal;
 using Syncfusion.Blazor.Schedule.Internal;
 using Syncfusion.Blazor.Spinner;
-using Syncfusion.Blazor.Schedule.Models;
 namespace Syncfusion.Blazor.Schedule
 {
     /// <summary>
@@ -353,83 +352,24 @@ namespace Syncfusion.Blazor.Schedule
             await OnParametersSetAsync().ConfigureAwait(true);
         }
 
-        /// <summary>
-        /// Maps each content element name to the name of the Content property flag that marks that
-        /// part for update. It is built once, on first use in RefreshLayout, and reused on every
-        /// later refresh.
-        /// </summary>
-        private ImmutableDictionary<string, string> _cachedContentUpdateFlags;
-
         internal async Task RefreshLayout(bool isRefreshResource = true)
         {
-            // The active view is re-rendered in every case; the resource block below runs only
-            // when ResourceBase exists and isRefreshResource is true.
-            IRenderer currentView = ActiveView;
-
-            await currentView.CallStateHasChanged().ConfigureAwait(true);
-
+            // The active view re-renders its dates, resource headers and content through its own
+            // CallStateHasChanged; resource columns are rebuilt first when asked for.
             if (ResourceBase != null && isRefreshResource)
             {
-                // Resource columns are rebuilt here only when no all-view is active and the last
-                // resource level has fewer than two entries, with a null level counting as zero.
-                // With two or more entries, the existing columns are kept.
-                if (!HasAllView() && (ResourceBase.LastResourceLevel?.Count ?? 0) < 2)
+                // IsResourceScroll stays false on this full-refresh path; UpdateContent is the
+                // path that sets it to true.
+                IsResourceScroll = false;
+                if ((ResourceBase.LastResourceLevel?.Count ?? 0) < 2)
                 {
                     ResourceBase.CreateResourceColumn();
                 }
+            }
 
-                // Each name is looked up in _cachedContentUpdateFlags to find the flag to raise;
-                // verticalTableContent and verticalTableData share one flag, as do the two
-                // timeline names.
-                List<string> contentElements = new List<string>
-                {
-                    "scheduleTableBody",
-                    "scheduleHeader",
-                    "verticalTable",
-                    "verticalTableContent",
-                    "verticalTableData",
-                    "timelineEventTable",
-                    "timelineEventTableData",
-                    "monthHeaderTable"
-                };
-
-                if (_cachedContentUpdateFlags == null)
-                {
-                    var builder = ImmutableDictionary.CreateBuilder<string, string>();
-                    builder["scheduleTableBody"] = nameof(Content.IsScheduleTableUpdate);
-                    builder["scheduleHeader"] = nameof(Content.IsHeaderColumnUpdate);
-                    builder["verticalTable"] = nameof(Content.IsAllDayRowUpdate);
-                    builder["verticalTableContent"] = nameof(Content.IsTimeDataSourceUpdated);
-                    builder["verticalTableData"] = nameof(Content.IsTimeDataSourceUpdated);
-                    builder["timelineEventTable"] = nameof(Content.IsHorizontalTableBodyUpdate);
-                    builder["timelineEventTableData"] = nameof(Content.IsHorizontalTableBodyUpdate);
-                    builder["monthHeaderTable"] = nameof(Content.IsMonthHeaderContentUpdate);
-                    _cachedContentUpdateFlags = builder.ToImmutable();
-                }
-
-                foreach (string element in contentElements)
-                {
-                    var type = typeof(Content);
-                    // The flag is found by reflection on Content. A name missing from the map
-                    // falls back to IsSplitViewUpdate, and a property name that does not exist
-                    // leaves propertyInfo null, so the set is skipped.
-                    PropertyInfo propertyInfo = type.GetProperty(_cachedContentUpdateFlags.GetValueOrDefault(element, nameof(Content.IsSplitViewUpdate))) ?? default!;
-                    // IsResourceScroll stays false on this full-refresh path; UpdateContent is the
-                    // path that sets it to true.
-                    IsResourceScroll = false;
-                    propertyInfo?.SetValue(ResourceBase.ContentRef, true);
-                }
-
-                // InvokeAllViewLayoutChanged runs only when an all-view exists and ContentRef is
-                // set; its result is discarded and not awaited.
-                _ = HasAllView() && ResourceBase.ContentRef != null ? this.ResourceBase.ContentRef.InvokeAllViewLayoutChanged() : null;
-
-                if (ResourceBase.ResourceHeaderRef != null)
-                {
-                    // Last step: the resource header is redrawn for the active view's current date
-                    // column.
-                    await ResourceBase.ResourceHeaderRef.RenderResourceHeader(currentView.CurrentDateColumn).ConfigureAwait(true);
-                }
+            if (ActiveView != null)
+            {
+                await ActiveView.CallStateHasChanged().ConfigureAwait(true);
             }
         }
 
