@@ -74,6 +74,43 @@ namespace Syncfusion.Blazor.Schedule.Internal
             "AllowResizing",
         };
 
+        /// <summary>
+        /// Properties whose change needs the events to be fetched again.
+        /// </summary>
+        internal static List<string> DataRefreshRequireProps { get; set; } = new()
+        {
+            "CurrentView",
+            "SelectedDate",
+            "Views",
+            "Group",
+            "Resources",
+            "ShowWeekend",
+            "WorkDays",
+            "FirstDayOfWeek",
+            "FirstMonthOfYear",
+            "MinDate",
+            "MaxDate",
+            "MonthsCount",
+        };
+
+        /// <summary>
+        /// Properties whose change needs only the layout to be rendered again.
+        /// </summary>
+        internal static List<string> LayoutRefreshRequireProps { get; set; } = new()
+        {
+            "StartHour",
+            "EndHour",
+            "WorkHours",
+            "Readonly",
+            "HeaderRows",
+            "ShowWeekNumber",
+            "TimeScale",
+            "EnableAutoRowHeight",
+            "DateFormat",
+            "AllowDragAndDrop",
+            "AllowResizing",
+        };
+
         internal static double GetMilliSeconds(DateTime date)
         {
             return (new DateTime(date.Year, date.Month, date.Day, date.Hour, date.Minute, date.Second, DateTimeKind.Utc) -
@@ -161,6 +198,16 @@ namespace Syncfusion.Blazor.Schedule.Internal
         internal static T CloneData<T>(T data)
         {
             return (T)CloneUtils.Clone(data, typeof(T));
+        }
+
+        internal static List<T> Clone<T>(List<T> collection)
+        {
+            return collection.Select(item => CloneData(item)).ToList();
+        }
+
+        internal static DateTime ResetTime(DateTime date)
+        {
+            return date.Date;
         }
 
         internal static DateTime GetWeekFirstDate(DateTime date, double firstDayOfWeek)

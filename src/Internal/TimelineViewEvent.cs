@@ -223,8 +223,8 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 {
                     EventRenderedArgs<TValue> argsData = new EventRenderedArgs<TValue>() { Data = this.Data.ActualAppointment };
                     // Tiles carrying the e-block-appointment class are reported as
-                    // OverflowIndicator, and all others as Normal.
-                    argsData.AppointmentType = this.Data.ClassNames.Contains("e-block-appointment") ? AppointmentType.OverflowIndicator : AppointmentType.Normal;
+                    // BlockEvent, and all others as Event.
+                    argsData.AppointmentType = this.Data.ClassNames.Contains("e-block-appointment") ? AppointmentType.BlockEvent : AppointmentType.Event;
                     argsData.GroupIndex = this.Data.GroupIndex;
                     await SfBaseUtils.InvokeEvent(this.Parent.Delegates.EventRendered, argsData);
                     this.isEventArgsCancel = argsData.Cancel;

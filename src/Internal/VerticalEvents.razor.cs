@@ -191,12 +191,12 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
                 if (this.Parent.Delegates?.EventRendered != null)
                 {
-                    // The appointment is reported as Block only when its class list contains
+                    // The appointment is reported as BlockEvent only when its class list contains
                     // "e-block-appointment".
                     var args = new EventRenderedArgs<TValue>()
                     {
                         Data = this.Data.ActualAppointment,
-                        AppointmentType = this.Data!.ClassNames!.Contains("e-block-appointment") ? AppointmentType.Block : AppointmentType.Normal,
+                        AppointmentType = this.Data!.ClassNames!.Contains("e-block-appointment") ? AppointmentType.BlockEvent : AppointmentType.Event,
                         GroupIndex = this.Data.GroupIndex
                     };
                     await this.Parent.Delegates.EventRendered.InvokeAsync(args);
