@@ -27,6 +27,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
     /// </summary>
     /// <typeparam name="TValue">Specifies the scheduler event type.</typeparam>
     internal sealed class WebMcpAdapter<TValue>
+        where TValue : class, new()
     {
         // Canonical uppercase-initial event-data fields recognized inside the WebMCP tool-argument
         // contract. These names are independent of the scheduler's mapped TValue property names.
@@ -789,6 +790,11 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
             return registrationTools;
         }
+
+        /// <summary>
+        /// Removes this scheduler's tools from the browser during disposal; interop errors are swallowed there.
+        /// </summary>
+        internal Task UnregisterToolsAsync() => _parent?.UnregisterWebMcpToolsOnDisposeAsync() ?? Task.CompletedTask;
 
         /// <summary>
         /// Executes the Scheduler WebMCP handler associated with the supplied command name.
