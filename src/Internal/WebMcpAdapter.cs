@@ -952,10 +952,11 @@ namespace Syncfusion.Blazor.Schedule.Internal
             // Execute the canonical tool handler.
             try
             {
-                // Dispatch is by base name, so only the five fixed names reach a handler and any
-                // other name ends in an UnknownTool error. WebMcpExceptions keep their own code in
-                // the error text; all other failures become ExecutionFailed.
-                return baseName switch
+                // Dispatch is by the resolved command's fixed name, so a built-in renamed by the
+                // host still reaches its handler; any other name ends in an UnknownTool error.
+                // WebMcpExceptions keep their own code in the error text; all other failures
+                // become ExecutionFailed.
+                return (ResolveToolNameForCommand(resolvedCommand) ?? baseName) switch
                 {
                     "createEvent" => CreateSuccessResponse(await HandleCreateEvent(args).ConfigureAwait(true)),
                     "updateEvent" => CreateSuccessResponse(await HandleUpdateEvent(args).ConfigureAwait(true)),
