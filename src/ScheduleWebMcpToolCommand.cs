@@ -31,7 +31,7 @@ namespace Syncfusion.Blazor.Schedule
         /// Creates a new event.
         /// </summary>
         [EnumMember(Value = "createEvent")]
-        CreateEvent,
+        AddEvent,
 
         /// <summary>
         /// Updates an existing event.
