@@ -27,6 +27,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
     /// </summary>
     /// <typeparam name="TValue">Specifies the scheduler event type.</typeparam>
     internal sealed class WebMcpAdapter<TValue>
+        where TValue : class, new()
     {
         // Canonical uppercase-initial event-data fields recognized inside the WebMCP tool-argument
         // contract. These names are independent of the scheduler's mapped TValue property names.
@@ -791,6 +792,11 @@ namespace Syncfusion.Blazor.Schedule.Internal
         }
 
         /// <summary>
+        /// Removes this scheduler's tools from the browser during disposal; interop errors are swallowed there.
+        /// </summary>
+        internal Task UnregisterToolsAsync() => _parent?.UnregisterWebMcpToolsOnDisposeAsync() ?? Task.CompletedTask;
+
+        /// <summary>
         /// Executes the Scheduler WebMCP handler associated with the supplied command name.
         /// </summary>
         public async Task<string> ExecuteHandler(string command, Dictionary<string, object?> args)
@@ -946,10 +952,11 @@ namespace Syncfusion.Blazor.Schedule.Internal
             // Execute the canonical tool handler.
             try
             {
-                // Dispatch is by base name, so only the five fixed names reach a handler and any
-                // other name ends in an UnknownTool error. WebMcpExceptions keep their own code in
-                // the error text; all other failures become ExecutionFailed.
-                return baseName switch
+                // Dispatch is by the resolved command's fixed name, so a built-in renamed by the
+                // host still reaches its handler; any other name ends in an UnknownTool error.
+                // WebMcpExceptions keep their own code in the error text; all other failures
+                // become ExecutionFailed.
+                return (ResolveToolNameForCommand(resolvedCommand) ?? baseName) switch
                 {
                     "createEvent" => CreateSuccessResponse(await HandleCreateEvent(args).ConfigureAwait(true)),
                     "updateEvent" => CreateSuccessResponse(await HandleUpdateEvent(args).ConfigureAwait(true)),
