@@ -337,6 +337,11 @@ namespace Syncfusion.Blazor.Schedule
         Task OpenQuickInfoPopup();
 
         /// <summary>
+        /// Gets or sets whether the agent tools must be registered again.
+        /// </summary>
+        bool HasWebMcpToolChanges { get; set; }
+
+        /// <summary>
         /// Opens the event editor.
         /// </summary>
         Task OpenEditor(Guid eventGuid, bool isTapHold, bool isServerBinding);

@@ -424,6 +424,9 @@ namespace Syncfusion.Blazor.Schedule
             this.SetEventFields();
             EventBase = new EventBase<TValue>(this);
             this.CrudModule = new CrudModule<TValue>(this);
+            // The agent tools are served by the adapter; the first render registers them.
+            _webMcpAdapter = new WebMcpAdapter<TValue>(this);
+            HasWebMcpToolChanges = EnableWebMcp;
             // ActiveEventData starts as an empty EventClickArgs. ProcessDelete writes into it
             // directly and would throw if it were null.
             this.ActiveEventData = new EventClickArgs<TValue>();

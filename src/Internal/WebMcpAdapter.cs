@@ -27,7 +27,6 @@ namespace Syncfusion.Blazor.Schedule.Internal
     /// </summary>
     /// <typeparam name="TValue">Specifies the scheduler event type.</typeparam>
     internal sealed class WebMcpAdapter<TValue>
-        where TValue : class, new()
     {
         // Canonical uppercase-initial event-data fields recognized inside the WebMCP tool-argument
         // contract. These names are independent of the scheduler's mapped TValue property names.
