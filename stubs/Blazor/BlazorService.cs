@@ -1,6 +1,6 @@
-// Stand-in for the maker's library: the per-circuit service the components inject (read as their
-// SyncfusionService property). It holds the global options, a few flags shared by the components of
-// one page, and asks the browser whether it runs on a touch device.
+// Stand-in for the maker's library: the per-circuit service the components inject through their
+// base class. It holds the global options, a few flags shared by the components of one page, and
+// asks the browser whether it runs on a touch device.
 namespace Syncfusion.Blazor
 {
     using System;
