@@ -342,6 +342,11 @@ namespace Syncfusion.Blazor.Schedule
         bool HasWebMcpToolChanges { get; set; }
 
         /// <summary>
+        /// Gets the changed properties.
+        /// </summary>
+        Dictionary<string, object> PropertyChanges { get; }
+
+        /// <summary>
         /// Opens the event editor.
         /// </summary>
         Task OpenEditor(Guid eventGuid, bool isTapHold, bool isServerBinding);

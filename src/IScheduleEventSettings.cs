@@ -102,5 +102,15 @@ namespace Syncfusion.Blazor.Schedule
         /// Applies the field values to the provided field object.
         /// </summary>
         void UpdateFieldsProperties(ScheduleField fields);
+
+        /// <summary>
+        /// Gets or sets whether the buffer times before and after the appointments are shown.
+        /// </summary>
+        bool EnableBuffer { get; set; }
+
+        /// <summary>
+        /// Gets or sets the template of the buffer time.
+        /// </summary>
+        RenderFragment<object> BufferTemplate { get; set; }
     }
 }

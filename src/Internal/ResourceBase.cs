@@ -79,7 +79,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
         internal async Task AddResourceCollection(IScheduleResources resource)
         {
-            var data = await resource.GetData();
+            var data = await resource.GetData() as IEnumerable<object>;
             if (data != null && data.Any())
             {
                 Parent.ResourceCollection.Add(GetResourceModel(resource, data));

@@ -169,6 +169,11 @@ namespace Syncfusion.Blazor.Schedule.Internal
             fromObj.SetValue(fieldName, typeParam, false, null);
         }
 
+        internal static void SetValue(object typeParam, string fieldName, object fromObj)
+        {
+            fromObj.SetValue(fieldName, typeParam, false, null);
+        }
+
         internal static bool IsMinMaxDate(DateTime date, DateTime minDate, DateTime maxDate)
         {
             return date >= minDate && date < maxDate.Date.AddDays(1);
