@@ -363,7 +363,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// Updates the event's flag, then the picker format and style. Times are truncated or
         /// restored only on Add; when an existing event is edited, its times stay as they are.
         /// </summary>
-        private void OnAllDayChange(ChangeEventArgs<bool> args)
+        private void OnAllDayChange(Buttons.ChangeEventArgs<bool> args)
         {
             if (EventData != null)
             {
@@ -489,7 +489,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// When a remembered start zone is present it is used as is. Without one, the zone falls
         /// back to the schedule's zone and then the machine's local zone.
         /// </summary>
-        private async Task OnTimezoneChange(ChangeEventArgs<bool> args)
+        private async Task OnTimezoneChange(Buttons.ChangeEventArgs<bool> args)
         {
             if (args.Checked)
             {

@@ -274,7 +274,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             await InvokeAsync(StateHasChanged);
         }
 
-        private async Task OnDialogOpen(BeforeOpenEventArgs args)
+        private async Task OnDialogOpen(Popups.BeforeOpenEventArgs args)
         {
             PopupOpenEventArgs<TValue> popupArgs = new PopupOpenEventArgs<TValue>() { Type = PopupType.Editor, Data = appointmentData! };
             if (cellClickAction)

@@ -162,7 +162,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     TemplateData.Type = ElementType.ResourceHeader;
                     cellType = ElementType.ResourceHeader;
                 }
-                if (Parent.ScheduleWorkHours.Highlight)
+                if (Parent.WorkHours.Highlight)
                 {
                     if (ScheduleUtils.IsWorkDay(CellData.Date.Value, CellData.WorkDays))
                     {

@@ -52,7 +52,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// <param name="dateRangeEnd">The end date of the specified range.</param>
         /// <param name="maximumCount">The maximum number of occurrences to generate.</param>
         /// <returns>A collection of generated recurrence dates.</returns>
-        public ObservableCollection<DateTime> GetRecurrenceDates(string recurrenceRule, string excludedDates, int firstDayOfWeek, DateTime recurrenceStartDate, DateTime? recurrenceEndDate, DateTime? dateRangeStart, DateTime? dateRangeEnd, int? maximumCount)
+        public ObservableCollection<DateTime> GetRecurrenceDates(string recurrenceRule, string excludedDates, int firstDayOfWeek, DateTime recurrenceStartDate, DateTime? recurrenceEndDate, DateTime? dateRangeStart, DateTime? dateRangeEnd, int? maximumCount = null)
         {
             ArgumentNullException.ThrowIfNull(recurrenceRule, nameof(recurrenceRule));
             this.Initialize(recurrenceRule, recurrenceStartDate.DayOfWeek);

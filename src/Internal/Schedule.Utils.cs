@@ -21,7 +21,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// <summary>
         /// Updates the value of an existing key or adds the key with the value.
         /// </summary>
-        internal static void AddOrUpdateItem(this IDictionary<string, object> dict, string key, object propertyValue)
+        internal static void AddOrUpdateItem(IDictionary<string, object> dict, string key, object propertyValue)
         {
             if (dict.ContainsKey(key))
             {
@@ -36,7 +36,12 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// <summary>
         /// A Function to add field list.
         /// </summary>
-        internal static void AddOrSkip(this List<string> listValue, string propertyValue)
+        internal static int IndexOf<T>(this IEnumerable<T> collection, T item)
+        {
+            return collection.ToList().IndexOf(item);
+        }
+
+        internal static void AddOrSkip(List<string> listValue, string propertyValue)
         {
             if (listValue.IndexOf(propertyValue) == -1)
             {

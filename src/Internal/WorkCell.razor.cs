@@ -115,9 +115,9 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     this.TemplateData.Type = ElementType.ResourceGroupCells;
                     this.cellType = ElementType.ResourceGroupCells;
                 }
-                if (this.Parent.ScheduleWorkHours != null)
+                if (this.Parent.WorkHours != null)
                 {
-                    this.workHoursHighlight = this.Parent.ScheduleWorkHours.Highlight;
+                    this.workHoursHighlight = this.Parent.WorkHours.Highlight;
                 }
 
                 if (this.workHoursHighlight)
