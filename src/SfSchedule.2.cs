@@ -128,13 +128,8 @@ namespace Syncfusion.Blazor.Schedule
             {
                 return;
             }
-            var args = new Event.BeforeQuickPopupOpenEventArgs(){ Event = ActiveEventData!.Event, Type = PopupType.CellPopup};
-            await SfBaseUtils.InvokeEvent<Event.BeforeQuickPopupOpenEventArgs>(Delegates?.OnPopupOpen, args).ConfigureAwait(true);
-            if (args.Cancel)
-            {
-                return;
-            }
-            await QuickPopupRef.PreparePopupOpen().ConfigureAwait(true);
+            // OpenQuickInfoPopup raises OnPopupOpen and shows the cell popup unless it is cancelled.
+            await ((ISchedule)this).OpenQuickInfoPopup().ConfigureAwait(true);
             this.CurrentAction = CurrentAction.Add;
         }
 
@@ -735,49 +730,19 @@ namespace Syncfusion.Blazor.Schedule
         /// </summary>
         private async Task OnEventQuickPopupOpen(Guid eventGuid, bool isTapHold = false, bool isServerBinding = false)
         {
-            var appointment = EventProcessed?.FirstOrDefault(x => x.UniqueId.Equals(eventGuid));
-            if (appointment == null)
-            {
-                if (isServerBinding)
-                {
-                    var appointmentBackTask = CrudModule?.ExecuteCommand(CurrentAction.Save, ActiveEventData?.Event, false, false, CrudType.UIAction);
-                    appointment = appointmentBackTask != null ? EventProcessed?.FirstOrDefault(x => x.UniqueId.Equals(eventGuid)) : null;
-                    if (appointment == null)
-                    {
-                        return;
-                    }
-                }
-                else
-                {
-                    return;
-                }
-            }
-            var result = EventBase!.CloneAppointmentData(appointment);
-            // With isCrud false, SetUpdatedTime writes the clone's start and end into its
-            // ActualAppointment without timezone conversion.
-            SetUpdatedTime(result!.StartTime, result.EndTime, result!.ActualAppointment!);
-            var parsedData = CrudModule!.ParseObject(result!.ActualAppointment, false);
-            var args = new Event.BeforeQuickPopupOpenEventArgs(){Event = parsedData, Type = PopupType.EventPopup};
-            await SfBaseUtils.InvokeEvent<Event.BeforeQuickPopupOpenEventArgs>(Delegates?.OnPopupOpen, args).ConfigureAwait(true);
-            if (args.Cancel)
+            // The event popup of ISchedule.OpenEditor raises OnPopupOpen and shows the popup for
+            // the appointment, unless it is cancelled.
+            QuickPopupRef.AppointmentData = EventProcessed?.FirstOrDefault(x => x.UniqueId.Equals(eventGuid));
+            if (QuickPopupRef.AppointmentData == null)
             {
                 return;
             }
-            CrudModule.ProcessTimezone(args.Event);
-            // The normal path prepares the popup component, while server binding opens the server
-            // popup with EventData.
-            if (!isServerBinding)
-            {
-                await QuickPopupRef!.PreparePopupOpen().ConfigureAwait(true);
-            }
-            else
-            {
-                QuickPopupRef!.OpenServerPopup(null, null, EventData);
-            }
+
+            await ((ISchedule)this).OpenEditor(eventGuid, isTapHold, isServerBinding).ConfigureAwait(true);
             // Only the tap hold gesture adds the selected style to the appointment.
             if (isTapHold)
             {
-                await QuickPopupRef!.AddSelectedClass(eventGuid).ConfigureAwait(true);
+                await InvokeMethod("sfBlazor.Schedule.addSelectedEventClass", dataId, eventGuid, DotnetObjectReference).ConfigureAwait(true);
             }
         }
 

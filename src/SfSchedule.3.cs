@@ -551,7 +551,7 @@ namespace Syncfusion.Blazor.Schedule
             // around it.
             if (ActiveView != null)
             {
-                await ActiveView.DataReady(selectedDate: selectedDate).ConfigureAwait(true);
+                await ActiveView.DataReady(null, selectedDate).ConfigureAwait(true);
             }
         }
 

@@ -56,14 +56,14 @@ namespace Syncfusion.Blazor.Schedule
             bool cancel = false;
             if (Delegates != null && Delegates.OnActionBegin.HasDelegate)
             {
-                // ActionType is CollapseRow only if TreeIconClass contains the exact text
+                // ActionType is ResourceCollapse only if TreeIconClass contains the exact text
                 // "e-resource-tree-icon e-resource-collapse" with ordinal comparison. Any other
-                // class string, such as one without the collapse class, gives ExpandRow.
+                // class string, such as one without the collapse class, gives ResourceExpand.
                 args = new ActionEventArgs<TValue>()
                 {
                     Cancel = false,
                     GroupIndex = index,
-                    ActionType = resource.InternalFields.TreeIconClass.Contains("e-resource-tree-icon e-resource-collapse", StringComparison.Ordinal) ? ActionType.CollapseRow : ActionType.ExpandRow
+                    ActionType = resource.InternalFields.TreeIconClass.Contains("e-resource-tree-icon e-resource-collapse", StringComparison.Ordinal) ? ActionType.ResourceCollapse : ActionType.ResourceExpand
                 };
 
                 await Delegates.OnActionBegin.InvokeAsync(args).ConfigureAwait(true);
@@ -92,7 +92,7 @@ namespace Syncfusion.Blazor.Schedule
                     await ActiveView.CallStateHasChanged().ConfigureAwait(true);
                 }
 
-                await ActiveView.DataReady().ConfigureAwait(true);
+                await ActiveView.DataReady(null).ConfigureAwait(true);
                 // The non-virtual path calls scrollContentReady only after DataReady. The virtual
                 // path called it before DataReady.
                 if (!ActiveViewOptions.AllowVirtualScrolling)
@@ -111,7 +111,7 @@ namespace Syncfusion.Blazor.Schedule
                     {
                         Cancel = false,
                         GroupIndex = index,
-                        ActionType = resource.InternalFields.TreeIconClass.Contains("e-resource-tree-icon e-resource-collapse", StringComparison.Ordinal) ? ActionType.CollapseRow : ActionType.ExpandRow
+                        ActionType = resource.InternalFields.TreeIconClass.Contains("e-resource-tree-icon e-resource-collapse", StringComparison.Ordinal) ? ActionType.ResourceCollapse : ActionType.ResourceExpand
                     };
 
                     await Delegates.ActionCompleted.InvokeAsync(e).ConfigureAwait(true);

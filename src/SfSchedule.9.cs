@@ -68,7 +68,7 @@ namespace Syncfusion.Blazor.Schedule
             this.CurrentEventGuid = eventGuid;
             // Only the first processed entry with this GUID is used, and an unknown GUID ends the
             // click silently.
-            var eventData = this.EventProcessed.FirstOrDefault(item => item.Guid == eventGuid);
+            var eventData = this.EventProcessed.FirstOrDefault(item => item.UniqueId == eventGuid);
             if (eventData == null)
             {
                 return;
@@ -115,7 +115,7 @@ namespace Syncfusion.Blazor.Schedule
                         // After a removal the popup shows the first event still selected; for
                         // example, selecting A, then B, then clicking A again leaves [B], so B is
                         // shown.
-                        this.QuickPopupRef.AppointmentData = this.EventProcessed.FirstOrDefault(tempData => tempData.Guid == this.QuickPopupRef.ActiveAppGuids[0]);
+                        this.QuickPopupRef.AppointmentData = this.EventProcessed.FirstOrDefault(tempData => tempData.UniqueId == this.QuickPopupRef.ActiveAppGuids[0]);
                     }
                     else
                     {

@@ -404,7 +404,7 @@ namespace Syncfusion.Blazor.Schedule
                 resourceCollection = null;
             }
 
-            var scheduleTimeScale = new Syncfusion.Blazor.Schedule.Internal.TimeScale
+            var scheduleTimeScale = new Syncfusion.Blazor.Schedule.TimeScale
             {
                 Enable = TimeScale.Enable,
                 Interval = TimeScale.Interval,
@@ -412,7 +412,7 @@ namespace Syncfusion.Blazor.Schedule
                 MajorSlotTemplate = TimeScale.MajorSlotTemplate,
                 MinorSlotTemplate = TimeScale.MinorSlotTemplate,
             };
-            var group = new Syncfusion.Blazor.Schedule.Internal.Group
+            var group = new Syncfusion.Blazor.Schedule.Group
             {
                 ByDate = !isResourceCollectionEmpty && this.ScheduleGroup.ByDate,
                 ByGroupID = this.ScheduleGroup.ByGroupID,
@@ -448,7 +448,7 @@ namespace Syncfusion.Blazor.Schedule
 
             // WorkDays falls back to 1 to 5 when null, that is Monday to Friday under the
             // DayOfWeek numbering where Sunday is 0.
-            var view = new Syncfusion.Blazor.Schedule.Internal.ActiveView
+            var view = new Syncfusion.Blazor.Schedule.ActiveView
             {
                 DateFormat = this.DateFormat,
                 EndHour = this.EndHour,

@@ -778,7 +778,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// <param name="eventObj">Specifies the eventobj.</param>
         /// <param name="groupIndex">Specifies the groupindex value.</param>
 #pragma warning disable 1591
-        public void SetResourceValues(T eventObj, int? groupIndex)
+        public void SetResourceValues(T eventObj, int? groupIndex = null)
         {
             if (groupIndex == null)
             {

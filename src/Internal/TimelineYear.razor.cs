@@ -1385,7 +1385,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 {
                     if (Parent.ActiveViewOptions.Orientation == Orientation.Vertical)
                     {
-                        Parent.ResourceBase.CreateResourceColumn(isEvent: true);
+                        Parent.ResourceBase.CreateResourceColumn(isRefresh: true);
                         this.rowCount = Parent.ResourceBase.RenderedResource.Count;
                     }
                     else

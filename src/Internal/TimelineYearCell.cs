@@ -109,8 +109,8 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 bool isOtherMonth = CellData.ClassName.Contains("e-other-month");
                 isResources = (Parent.ActiveViewOptions.Group != null && Parent.ActiveViewOptions.Group.Resources?.Length > 0) && !Parent.UIStateValues.IsGroupAdaptive;
                 ScheduleUtils.AddOrSkip(classList, "e-work-cells");
-                TemplateData = new TemplateContext() { Date = CellData.Date ?? DateTime.Now, Type = isOtherMonth ? ElementType.DateHeader : ElementType.TimelineMonthCells, GroupIndex = CellData.GroupIndex };
-                cellType = isOtherMonth ? ElementType.DateHeader : ElementType.TimelineMonthCells;
+                TemplateData = new TemplateContext() { Date = CellData.Date ?? DateTime.Now, Type = isOtherMonth ? ElementType.DateHeader : ElementType.MonthCells, GroupIndex = CellData.GroupIndex };
+                cellType = isOtherMonth ? ElementType.DateHeader : ElementType.MonthCells;
                 if (CellData.Date.Value.Date == DateTime.Today && !isOtherMonth && !isResources)
                 {
                     ScheduleUtils.AddOrSkip(classList, "e-current-day");

@@ -870,7 +870,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         foreach (AppointmentData<TValue> data in EventCollection[i])
                         {
                             __builder.OpenComponent<VerticalEvents<TValue>>(6);
-                            __builder.AddComponentParameter(7, "Data", (object)((Syncfusion.Blazor.Schedule.Internal.AppointmentData<TValue>)(data)));
+                            __builder.AddComponentParameter(7, "Data", (object)((Syncfusion.Blazor.Schedule.AppointmentData<TValue>)(data)));
                             __builder.AddComponentParameter(8, "ClassName", (object)((string)(className)));
                             // Keys set by UpdateEventKey let the diff keep each VerticalEvents
                             // instance matched to its appointment.
@@ -897,7 +897,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                             foreach (AppointmentData<TValue> data in EventCollection[i - startIndex])
                             {
                                 __builder.OpenComponent<VerticalEvents<TValue>>(12);
-                                __builder.AddComponentParameter(13, "Data", (object)((Syncfusion.Blazor.Schedule.Internal.AppointmentData<TValue>)(data)));
+                                __builder.AddComponentParameter(13, "Data", (object)((Syncfusion.Blazor.Schedule.AppointmentData<TValue>)(data)));
                                 __builder.AddComponentParameter(14, "ClassName", (object)((string)(className)));
                                 // LastIndex is the row index of the column's final entry, the one
                                 // flagged as the more-indicator holder.
