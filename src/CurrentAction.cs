@@ -56,6 +56,11 @@ namespace Syncfusion.Blazor.Schedule
         /// <summary>
         /// Raised when the event editing or adding operation has been cancelled.
         /// </summary>
-        Cancel = 9
+        Cancel = 9,
+
+        /// <summary>
+        /// No action is in progress.
+        /// </summary>
+        None = 10
     };
 }

@@ -96,5 +96,19 @@ namespace Syncfusion.Blazor.Schedule
         /// Gets or sets the css class value for event.
         /// </summary>
         public string CssClass { get; set; }
+
+        /// <summary>
+        /// Gets the appointment being edited inline, as it was before the edit, and its resource group.
+        /// </summary>
+        internal InlineEditFields ResourceFields { get; } = new InlineEditFields();
+
+        internal sealed class InlineEditFields
+        {
+            internal dynamic Data { get; set; }
+
+            internal dynamic PrevData { get; set; }
+
+            internal int? GroupIndex { get; set; }
+        }
     }
 }

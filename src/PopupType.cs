@@ -52,6 +52,11 @@ namespace Syncfusion.Blazor.Schedule
         /// <summary>
         /// Defines the recurrence validation error popup.
         /// </summary>
-        RecurrenceValidationAlert = 8
+        RecurrenceValidationAlert = 8,
+
+        /// <summary>
+        /// Defines the action sheet shown on a tap hold in the adaptive mode.
+        /// </summary>
+        ActionSheet = 9
     };
 }

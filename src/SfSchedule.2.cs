@@ -500,6 +500,15 @@ namespace Syncfusion.Blazor.Schedule
         /// ids starting at the value GetMaxEventId returns. Items with a recurrence rule keep their
         /// times.
         /// </summary>
+        /// <summary>
+        /// The milliseconds by which a pasted item moves: from the first copied item's start to the
+        /// start of the target cell.
+        /// </summary>
+        private static double CalculateTotalDuration(TValue eventData, CellClickEventArgs eventDetails, DateTime initialEventTime)
+        {
+            return (eventDetails.StartTime - initialEventTime).TotalMilliseconds;
+        }
+
         private List<TValue> PrepareEventData(List<TValue> selectedEventData, CellClickEventArgs eventDetails, bool isCut)
         {
             // The list is never empty here, because ProcessPasteAsync returns before this point
@@ -583,7 +592,7 @@ namespace Syncfusion.Blazor.Schedule
             if (appointmentData == null
                 || Readonly
                 || appointmentData.IsReadonly
-                || (ActiveViewOptions!.EventTemplate != null && ActiveViewOptions.QuickInfoOnSelectionEnd)
+                || (ActiveViewOptions!.EventTemplate != null && QuickInfoOnSelectionEnd)
             )
             {
                 EventClickTimer?.Close();

@@ -652,7 +652,7 @@ namespace Syncfusion.Blazor.Schedule
             }
             // Runs after every branch, so the inline editing state and CurrentAction are always
             // reset even when nothing was saved.
-            EventData = null;
+            EventData = default;
             EventFields.ResourceFields.Data = null!;
             EventFields.ResourceFields.PrevData = null!;
             AddOrEditSlot = false;

@@ -693,35 +693,8 @@ namespace Syncfusion.Blazor.Schedule
         /// </example>
         public async Task ChangeCurrentViewAsync(View viewName, int? viewIndex = null)
         {
-            // The view index, option name and all-day flag are captured before the switch, so Name
-            // and AllDay describe the view being left. CurrentView and the date range are read
-            // after the switch.
-            CellClickEventArgs eventArgs = new CellClickEventArgs();
-            // IsNavigated is set before the switch. The selected date is run through
-            // NewDateWithTime and written to both the parameter and its backing field.
-            this.UIStateValues.IsNavigated = true;
-            this.SelectedDate = this.selectedDate = SchedulerDateUtil.NewDateWithTime(this.SelectedDate);
-            eventArgs.CurrentViewIndex = viewIndex ?? this.CurrentViewIndex;
-            eventArgs.Name = this.ActiveViewOptions.Option;
-            eventArgs.AllDay = this.ActiveViewOptions.ShowAllDayRow;
-            // The view change runs through InvokeAsync on the component's dispatcher and is
-            // awaited. By the following lines, currentView and ActiveView already describe the new
-            // view.
-            await base.InvokeAsync(() =>
-            {
-                OnCurrentViewChange(viewName, viewIndex);
-            }).ConfigureAwait(true);
-            eventArgs.CurrentView = this.currentView;
-            // StartTime and EndTime are the first and last entries of the active view's render
-            // dates.
-            eventArgs.StartTime = this.ActiveView.RenderDates[0];
-            eventArgs.EndTime = this.ActiveView.RenderDates[this.ActiveView.RenderDates.Count - 1];
-            // The CurrentViewChanged callback receives only the new view, cast back to View. It is
-            // skipped when no handler is bound.
-            if (this.CurrentViewChanged.HasDelegate)
-            {
-                await this.CurrentViewChanged.InvokeAsync((View)eventArgs.CurrentView);
-            }
+            // The view change runs the same navigation as the header's view buttons.
+            await base.InvokeAsync(() => ChangeNavigateView(viewName, viewIndex)).ConfigureAwait(true);
         }
 
         /// <summary>
@@ -755,18 +728,9 @@ namespace Syncfusion.Blazor.Schedule
                 return;
             }
 
-            // NewDateWithTime combines the requested date with the current selectedDate. The
-            // result is stored in both the parameter and the backing field before the callback
-            // runs, so a handler that reads SelectedDate sees the new value.
-            this.SelectedDate = this.selectedDate = SchedulerDateUtil.NewDateWithTime(date, this.selectedDate);
-            if (this.SelectedDateChanged.HasDelegate)
-            {
-                await this.SelectedDateChanged.InvokeAsync((DateTime)this.selectedDate);
-            }
-
-            // The row auto-height flag is raised after the callback, whether or not a handler was
-            // bound.
-            this.HasRowAutoHeightChange = true;
+            // NewDateWithTime combines the requested date with the time of the current
+            // selectedDate; the date change runs the same navigation as the header's buttons.
+            await base.InvokeAsync(() => NavigateToDate(SchedulerDateUtil.NewDateWithTime(date, this.selectedDate))).ConfigureAwait(true);
         }
 
         /// <summary>

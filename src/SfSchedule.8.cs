@@ -216,12 +216,20 @@ namespace Syncfusion.Blazor.Schedule
                 }
             }
 
-            // The adaptive toggle is sent only in grouped adaptive mode without the modal UI, and
-            // only once a dataId exists to address the script instance.
-            if (UIStateValues.IsGroupAdaptive && !EnableAdaptiveUIModal && dataId != null)
+            // The adaptive toggle is sent only in grouped adaptive mode, and only once a dataId
+            // exists to address the script instance.
+            if (UIStateValues.IsGroupAdaptive && dataId != null)
             {
                 await InvokeMethod("sfBlazor.Schedule.toggleAdaptive", new object[] { this.dataId }).ConfigureAwait(true);
             }
+        }
+
+        /// <summary>
+        /// Fetches the events again once the re-render for a changed time zone or event settings is done.
+        /// </summary>
+        private void OnRefreshCompleted()
+        {
+            _ = this.InvokeAsync(() => this.RefreshEventsAsync());
         }
 
         /// <summary>

@@ -158,6 +158,8 @@ namespace Syncfusion.Blazor.Schedule
                 // Inline editing takes precedence over quick info; the script receives the
                 // component id, whether an event template is set, the GUID as text, the binding
                 // mode and the event's subject.
+                this.EventFields.ResourceFields.Data = this.EventFields.ResourceFields.PrevData = eventData.ActualAppointment;
+                this.EventFields.ResourceFields.GroupIndex = groupIndex;
                 await this.InvokeMethod("sfBlazor.Schedule.inlineEdit", this.dataId, "Event", this.ActiveViewOptions.EventTemplate != null, eventGuid.ToString(), isServerBinding, null, eventData.Subject.ToString()).ConfigureAwait(true);
             }
             else if (this.ShowQuickInfo)

@@ -42,6 +42,12 @@ namespace Syncfusion.Blazor.Schedule
         internal ElementReference Element;
 
         /// <summary>
+        /// The appointment being saved from an inline edit, and whether an inline add or edit is open.
+        /// </summary>
+        internal TValue EventData;
+        internal bool AddOrEditSlot;
+
+        /// <summary>
         /// Base class list that every call to GetCssClass starts from; the optional RTL, device,
         /// adaptive, custom and multi-drag classes are appended to it in that order.
         /// </summary>
@@ -275,7 +281,7 @@ namespace Syncfusion.Blazor.Schedule
         /// </summary>
         internal void UpdateHeader()
         {
-            this.HeaderRef?.RefreshToolbar(rerender:false );
+            this.HeaderRef?.RefreshToolbar(refresh: false);
             if (this.ResourceBase?.LastResourceLevel != null && this.ResourceToolbar != null)
             {
                 this.ResourceToolbar.ResourceRender();
@@ -853,13 +859,13 @@ namespace Syncfusion.Blazor.Schedule
             CurrentView = View.Day;
             UIStateValues.IsGroupAdaptive = false;
             ViewIndex = GetViewIndex(CurrentView);
-            IsSelectedDateChanged = false;
-            CurrentAction = CurrentAction.ViewNavigate | CurrentAction.DateNavigate;
+            IsDateChanged = false;
+            CurrentAction = CurrentAction.None;
             // Under virtual scrolling, RenderedResource holds only some groups, so the group is
             // looked up by GroupIndex instead of by position.
             var groupOrder = ActiveViewOptions.AllowVirtualScrolling ? ResourceBase.RenderedResource.Where(group => group.GroupIndex == groupIndex).FirstOrDefault()?.GroupOrder : ResourceBase.RenderedResource[groupIndex].GroupOrder;
             SelectedDate = new DateTime(Convert.ToInt32(groupOrder[0]), 1, 1);
-            await InvokeStateHasChangedAsync().ConfigureAwait(true);
+            await InvokeAsync(StateHasChanged).ConfigureAwait(true);
         }
 
         internal void SetResourceTreeInstance(ResourceTreeView<TValue> resourceTreeInstance)

@@ -319,7 +319,7 @@ namespace Syncfusion.Blazor.Schedule
                 }
                 else
                 {
-                    this.HeaderRef?.RefreshToolbar(isAdaptive: true);
+                    this.HeaderRef?.RefreshToolbar(refresh: true);
                     this.EventTooltipRef?.CallStateHasChanged();
                 }
             }
@@ -383,6 +383,12 @@ namespace Syncfusion.Blazor.Schedule
             await ActiveView.CallStateHasChanged().ConfigureAwait(true);
         }
 
+        /// <summary>
+        /// Element references of the view markup, captured by the views and released on dispose.
+        /// </summary>
+        internal ElementReference? ScrollContentLeftRef, ScrollLeftClientRef, TimeScaleContainerRef, ScrollContentRightRef, MonthHeaderRef, ScrollContainerRef,
+            PreventableScrollRef, MonthEventsLeftRef, MonthEventsRightRef, DateHeaderRef, ScrollTopRef, EventTableClientRef, ScrollClientRef;
+
         /// <inheritdoc/>
         internal override async void ComponentDispose()
         {
@@ -438,47 +444,13 @@ namespace Syncfusion.Blazor.Schedule
                 }
             }))();
 
-            // These run synchronously as soon as the task above reaches its first await, so they
-            // can be disposed while its script calls are still pending.
-            Resizer?.Dispose();
-            Server?.Dispose();
         }
 
         internal async Task ExpandcollapseResource(CellData resource)
         {
-            // Script-driven toggling applies only once a dataId exists and in the Day, Week, Month
-            // or Year view, matched by enum name. Every other case only flips resource.Visible in
-            // .NET.
-            if (this.dataId != null && Enum.GetName(typeof(View), CurrentView) is "Day" or "Week" or "Month" or "Year")
-            {
-                // In Day view, a cell from the row table refreshes content from index 0.
-                // Otherwise, a resource-type cell also sends its GroupLvl and refreshes from its
-                // own GroupIndex. A cell that matches neither case changes nothing.
-                if (CurrentView == View.Day && resource?.Table == "row")
-                {
-                    // Fire-and-forget: .NET state must not wait for the JS animation to finish.
-                    try { _ = InvokeMethod("sfBlazor.Schedule.toggleExpand", new object[] { this.dataId, resource.Visible }); }
-                    catch { /* ignore JS interop errors during rapid toggle */ }
-                    // The try covers only the synchronous start of InvokeMethod; the returned task
-                    // is discarded, so a later script failure goes unobserved while the .NET
-                    // content refresh proceeds.
-                    await ResourceBase.ContentUpdate(0, true).ConfigureAwait(true);
-                }
-                else if (resource?.Type == "resource")
-                {
-                    // Fire-and-forget; see the day-view branch above.
-                    try { _ = InvokeMethod("sfBlazor.Schedule.toggleExpand", new object[] { this.dataId, resource.Visible, resource.GroupLvl }); }
-                    catch { /* ignore JS interop errors during rapid toggle */ }
-                    // Refresh starts at this resource's GroupIndex instead of 0.
-                    await ResourceBase.ContentUpdate(resource.GroupIndex, true).ConfigureAwait(true);
-                }
-            }
-            else
-            {
-                // Outside those views, or before the script has a dataId, only the .NET visibility
-                // flag changes and no content update follows.
-                resource.Visible = !resource.Visible;
-            }
+            // The tree icon of a resource row expands or collapses it through the same action as
+            // the cell components use, with OnActionBegin and ActionCompleted raised around it.
+            await ((ISchedule)this).ExpandCollapse(resource, default).ConfigureAwait(true);
         }
 
         internal async Task CalendarPopup()

@@ -73,7 +73,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 dialogBuilder.CloseComponent();
 
                 dialogBuilder.OpenComponent<DialogEvents>(16);
-                dialogBuilder.AddComponentParameter(17, "OnOpen", EventCallback.Factory.Create<BeforeOpenEventArgs>(this, OnDialogOpen));
+                dialogBuilder.AddComponentParameter(17, "OnOpen", EventCallback.Factory.Create<Popups.BeforeOpenEventArgs>(this, OnDialogOpen));
                 dialogBuilder.AddComponentParameter(18, "OnClose", EventCallback.Factory.Create<BeforeCloseEventArgs>(this, OnDialogClose));
                 dialogBuilder.CloseComponent();
 
@@ -791,19 +791,19 @@ namespace Syncfusion.Blazor.Schedule.Internal
             if (recurenceIndex == -1)
                 return false;
 
+            DateTime previousRecEnd, previousRecStart, nextRecStart, editStart, editEnd;
             if (recurenceIndex == 0)
             {
                 if (occurrences[recurenceIndex] != null && occurrences.Count > recurenceIndex + 1)
                 {
-                    DateTime nextRecStart = Convert.ToDateTime(parent.GetValue(parent.EventFields.StartTime, occurrences[recurenceIndex + 1]));
-                    DateTime editEnd = Convert.ToDateTime(parent.GetValue(parent.EventFields.EndTime, currentEventOrig));
-                    DateTime editStart = Convert.ToDateTime(parent.GetValue(parent.EventFields.StartTime, currentEventOrig));
+                    nextRecStart = Convert.ToDateTime(parent.GetValue(parent.EventFields.StartTime, occurrences[recurenceIndex + 1]));
+                    editEnd = Convert.ToDateTime(parent.GetValue(parent.EventFields.EndTime, currentEventOrig));
+                    editStart = Convert.ToDateTime(parent.GetValue(parent.EventFields.StartTime, currentEventOrig));
                     return !((nextRecStart > editEnd) && (editStart.Date < nextRecStart.Date));
                 }
                 return false;
             }
 
-            DateTime previousRecEnd, previousRecStart, nextRecStart, editStart, editEnd;
             nextRecStart = previousRecStart = Convert.ToDateTime(parent.GetValue(parent.EventFields.StartTime, occurrences[recurenceIndex - 1]));
             editStart = Convert.ToDateTime(parent.GetValue(parent.EventFields.StartTime, currentEventOrig));
             previousRecEnd = Convert.ToDateTime(parent.GetValue(parent.EventFields.EndTime, occurrences[recurenceIndex - 1]));

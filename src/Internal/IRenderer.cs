@@ -10,6 +10,11 @@ namespace Syncfusion.Blazor.Schedule.Internal
     public interface IRenderer
     {
         /// <summary>
+        /// Gets or sets whether an inline add was started by a click on the view.
+        /// </summary>
+        bool IsInlineAddClick { get => false; set { } }
+
+        /// <summary>
         /// Gets or sets the collection of dates currently rendered by the view.
         /// </summary>
         List<DateTime> RenderDates { get; set; }

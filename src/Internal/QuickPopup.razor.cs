@@ -519,6 +519,14 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// <summary>
         /// Refreshes the popup state and renders it again
         /// </summary>
+        /// <summary>
+        /// Opens the popup of the clicked appointment, after the click timer.
+        /// </summary>
+        internal Task OnEventPopupOpen()
+        {
+            return ((ISchedule)parent!).OpenEditor(AppointmentData!.UniqueId, IsTapHold, false);
+        }
+
         internal void CallStateHasChanged()
         {
             // Setting the disable property for cell and event type
@@ -594,7 +602,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             }
 
             this.isCrudAction = false;
-            parent.CurrentAction = this.PopupType == "event" ? CurrentAction.EditEvent : CurrentAction.Add;
+            parent.CurrentAction = this.PopupType == "event" ? CurrentAction.Save : CurrentAction.Add;
             await OnPopupClose();
             if (this.PopupType == "event" && !string.IsNullOrEmpty(this.AppointmentData!.RecurrenceRule))
             {

@@ -68,7 +68,21 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     contentBuilder.AddContent(13, this.parent.ActiveViewOptions.Group.HeaderTooltipTemplate(this.resources));
                 }
             }));
+            builder.AddComponentReferenceCapture(14, tooltip => this.tooltipRef = (SfTooltip)tooltip);
             builder.CloseComponent();
+        }
+
+        private SfTooltip tooltipRef;
+
+        /// <summary>
+        /// Closes the open resource header tooltip.
+        /// </summary>
+        internal async Task CloseAsync()
+        {
+            if (this.tooltipRef != null)
+            {
+                await this.tooltipRef.CloseAsync(null);
+            }
         }
 
         /// <summary>

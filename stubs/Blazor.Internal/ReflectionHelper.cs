@@ -7,7 +7,7 @@ namespace Syncfusion.Blazor.Internal
 
     public class ReflectionHelper<T> : IDisposable
     {
-        public object GetValue(T obj, string fieldName)
+        public object GetValue(object obj, string fieldName)
         {
             return DataUtil.GetObject(fieldName, obj);
         }
