@@ -355,8 +355,9 @@ namespace Syncfusion.Blazor.Schedule
         internal async Task RefreshLayout(bool isRefreshResource = true)
         {
             // The active view re-renders its dates, resource headers and content through its own
-            // CallStateHasChanged; resource columns are rebuilt first when asked for.
-            if (ResourceBase != null && isRefreshResource)
+            // CallStateHasChanged; resource columns are rebuilt first when asked for and the view
+            // is grouped by resources (an ungrouped view has no resource tree to build them from).
+            if (ResourceBase != null && isRefreshResource && ActiveViewOptions.Group?.Resources?.Length > 0)
             {
                 // IsResourceScroll stays false on this full-refresh path; UpdateContent is the
                 // path that sets it to true.
