@@ -487,9 +487,13 @@
         var cw = contentWrap(s);
         if (!v || !cw) { return; }
         if (o.height && o.height !== 'auto') {
+            // Measuring without a height drops the scroll position, so it is put back.
+            var top = cw.scrollTop, left = cw.scrollLeft;
             cw.style.height = '';
             var avail = rectOf(root).bottom - rectOf(cw).top - 2;
             cw.style.height = Math.max(avail, 80) + 'px';
+            cw.scrollTop = top;
+            cw.scrollLeft = left;
             if (viewName(s) === 'Month' && !o.rowAutoHeight) {
                 var rows = toArray(cw.querySelectorAll('.e-content-table > tbody > tr'));
                 var h = rows.length ? Math.floor(cw.clientHeight / rows.length) - 1 : 0;
@@ -620,43 +624,24 @@
         onAgendaScroll(s, cw);
     }
 
-    // The current-time line, drawn over the today column (or slot) of the time views.
+    // The current-time lines the C# renders in the content (one per today column) and the time
+    // label in the time column: placed at their data-top-start-duration, as appointments are.
     function updateTimeIndicator(s) {
-        var line = s.timeLine;
-        var cw = contentWrap(s);
-        if (!s.opts.showTimeIndicator || !isTimedView(s) || !cw) { if (line) { line.style.display = 'none'; } return; }
-        var now = nowWall(), today = dayOf(now);
-        var hits = workCells(s).filter(function (c) {
-            var ms = +c.getAttribute('data-date');
-            if (dayOf(ms) !== today || ms > now) { return false; }
-            var r = cellRange(s, c);
-            return now < r.end;
+        var v = viewEl(s);
+        if (!v) { return; }
+        var cells = workCells(s);
+        var slot = slotMs(s);
+        toArray(v.querySelectorAll('.e-current-timeline, .e-current-time')).forEach(function (line) {
+            var col = columnOf(s, line, cells, 0);
+            if (!col) { return; }
+            var top = col.top + (+line.getAttribute('data-top-start-duration') || 0) / slot * col.slotHeight;
+            if (line.classList.contains('e-current-time')) {
+                var wrap = rectOf(line.parentElement);
+                placeAt(line, wrap.left, top - 7, wrap.width, null);
+            } else {
+                placeAt(line, col.left, top, col.width, null);
+            }
         });
-        if (!line) {
-            line = s.timeLine = document.createElement('div');
-            line.className = 'e-current-timeline';
-            document.body.appendChild(line);
-        }
-        if (!hits.length) { line.style.display = 'none'; return; }
-        var view = rectOf(cw);
-        var b = rectOf(hits[0]);
-        var r0 = cellRange(s, hits[0]);
-        var f = (now - r0.start) / (r0.end - r0.start);
-        var u = unionRect(hits);
-        var box;
-        if (isTimeline(s)) {
-            var x = b.left + f * b.width;
-            box = { left: x, top: view.top, width: 2, height: view.height };
-        } else {
-            var y = b.top + f * b.height;
-            box = { left: u.left, top: y, width: u.width, height: 2 };
-        }
-        var inside = box.left >= view.left && box.left <= view.right && box.top >= view.top && box.top <= view.bottom;
-        line.style.display = inside ? 'block' : 'none';
-        line.style.left = box.left + 'px';
-        line.style.top = box.top + 'px';
-        line.style.width = box.width + 'px';
-        line.style.height = box.height + 'px';
     }
 
     // ------------------------------------------------------------------ selection
@@ -1295,7 +1280,6 @@
             (s.listeners || []).forEach(function (l) { l[0].removeEventListener(l[1], l[2], l[3]); });
             if (s.observer) { s.observer.disconnect(); }
             clearInterval(s.clock);
-            if (s.timeLine) { s.timeLine.remove(); }
             if (s.press && s.press.clone) { s.press.clone.remove(); }
             removeInline(s);
             delete instances[dataId];
