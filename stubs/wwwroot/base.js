@@ -1,8 +1,9 @@
 /*
- * Stand-in for the maker's base script. It offers the two things the scheduler and the other
- * stand-ins need from it: sfBlazor.isDevice (is this a touch/mobile device?) and the copying of
+ * Stand-in for the maker's base script. It offers what the scheduler and the other stand-ins
+ * need from it: sfBlazor.isDevice (is this a touch/mobile device?), the copying of
  * data-sf-style attributes into inline styles, as they appear and whenever they change (the
- * markup writes its colours, widths and tooltip positions there instead of in style).
+ * markup writes its colours, widths and tooltip positions there instead of in style), and
+ * sfBlazor.Tooltip.wire, which opens and closes the tooltip stand-in on hover.
  */
 (function () {
     'use strict';
@@ -57,4 +58,27 @@
     });
     observer.observe(document, { attributes: true, attributeFilter: ['data-sf-style'], childList: true, subtree: true });
     if (document.documentElement) { applyTree(document.documentElement); }
+
+    // The tooltip stand-in's element, with its .NET reference: opens the tooltip at the pointer
+    // when it enters an element matching data-target inside data-target-container, and closes it
+    // when the pointer leaves that element. Stops once the element is gone from the page.
+    sf.Tooltip = sf.Tooltip || {};
+    sf.Tooltip.wire = function (element, dotNetRef) {
+        var current = null;
+        function ignore() { /* the tooltip may be gone already */ }
+        function onOver(e) {
+            if (!element.isConnected) { document.removeEventListener('mouseover', onOver); return; }
+            var target = element.dataset.target;
+            if (!target) { return; }
+            var selector = element.dataset.targetContainer;
+            var container = selector ? document.querySelector(selector) : document;
+            var hit = e.target.closest ? e.target.closest(target) : null;
+            if (hit && !(container && container.contains(hit))) { hit = null; }
+            if (hit === current) { return; }
+            if (current) { dotNetRef.invokeMethodAsync('CloseAsync', null).catch(ignore); }
+            current = hit;
+            if (hit) { dotNetRef.invokeMethodAsync('OpenAsync', e.clientX, e.clientY).catch(ignore); }
+        }
+        document.addEventListener('mouseover', onOver);
+    };
 })();
