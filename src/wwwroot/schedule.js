@@ -487,9 +487,11 @@
         var cw = contentWrap(s);
         if (!v || !cw) { return; }
         if (o.height && o.height !== 'auto') {
+            var keep = [cw.scrollTop, cw.scrollLeft]; // clearing the height below resets the scroll
             cw.style.height = '';
             var avail = rectOf(root).bottom - rectOf(cw).top - 2;
             cw.style.height = Math.max(avail, 80) + 'px';
+            cw.scrollTop = keep[0]; cw.scrollLeft = keep[1];
             if (viewName(s) === 'Month' && !o.rowAutoHeight) {
                 var rows = toArray(cw.querySelectorAll('.e-content-table > tbody > tr'));
                 var h = rows.length ? Math.floor(cw.clientHeight / rows.length) - 1 : 0;
