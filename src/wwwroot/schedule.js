@@ -20,6 +20,7 @@
     var CELL_SELECTOR = 'td.e-work-cells[data-date], td.e-all-day-cells[data-date]';
     var LIST_VIEWS = '.e-agenda-view, .e-month-agenda-view, .e-year-view';
     var instances = {};
+    var webMcpNames = {};
 
     // ------------------------------------------------------------------ dates and small helpers
 
@@ -1594,11 +1595,10 @@
         // ---- agent tools (WebMCP)
 
         registerWebMcpTools: function (dataId, tools, toolPrefix) {
-            var s = get(dataId);
-            if (!s) { throw new Error('The schedule is not initialized yet.'); }
+            // Called before initialize too: the instance is looked up when a tool runs.
             var mc = navigator.modelContext;
             api.unregisterWebMcpTools(dataId);
-            s.tools = [];
+            var names = webMcpNames[dataId] = [];
             if (!mc || typeof mc.registerTool !== 'function') { return; }
             var prefix = String(toolPrefix || 'schedule').replace(/_/g, '-');
             (tools || []).forEach(function (tool) {
@@ -1610,25 +1610,23 @@
                     description: tool.description || '',
                     inputSchema: schema || { type: 'object' },
                     execute: function (args) {
-                        return call(s, 'InvokeWebMcpToolExecute', name, JSON.stringify(args || {})).then(function (text) {
+                        return call(get(dataId), 'InvokeWebMcpToolExecute', name, JSON.stringify(args || {})).then(function (text) {
                             try { return JSON.parse(text); } catch (err) { return { content: [{ type: 'text', text: String(text) }], isError: false }; }
                         });
                     }
                 };
                 if (tool.annotations) { definition.annotations = tool.annotations; }
                 mc.registerTool(definition);
-                s.tools.push(name);
+                names.push(name);
             });
         },
 
         unregisterWebMcpTools: function (dataId) {
-            var s = get(dataId);
-            var mc = navigator.modelContext;
-            if (!s || !s.tools) { return; }
+            var mc = navigator.modelContext, names = webMcpNames[dataId] || [];
+            delete webMcpNames[dataId];
             if (mc && typeof mc.unregisterTool === 'function') {
-                s.tools.forEach(function (name) { try { mc.unregisterTool(name); } catch (err) { /* already gone */ } });
+                names.forEach(function (name) { try { mc.unregisterTool(name); } catch (err) { /* already gone */ } });
             }
-            s.tools = [];
         }
     };
 
