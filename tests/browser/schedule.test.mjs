@@ -1,0 +1,141 @@
+// Browser tests of the gestures that only the browser script carries. They start the example on
+// 127.0.0.1:5099 (built beforehand, e.g. by `dotnet test`), drive Debian's chromium through
+// playwright-core (launch gives it a new empty --user-data-dir), open a fresh context (fresh page
+// data and storage) for each test, and stop the example at the end.
+import { test, before, after, afterEach } from 'node:test';
+import assert from 'node:assert/strict';
+import { spawn } from 'node:child_process';
+import { chromium } from 'playwright-core';
+
+const url = 'http://127.0.0.1:5099/';
+const now = new Date();
+// A cell's data-date is its wall-clock time written as UTC milliseconds.
+const at = (hour, day = now.getDate(), month = now.getMonth()) => Date.UTC(now.getFullYear(), month, day, hour);
+const cell = (page, time) => page.locator(`td.e-work-cells[data-date="${time}"]`);
+const event = (page, subject) => page.locator('.e-appointment', { hasText: subject });
+let server, browser, context, page;
+
+before(async () => {
+    if (await fetch(url).then(() => true, () => false)) { throw new Error(`something else answers on ${url}`); }
+    server = spawn('dotnet', ['run', '--project', 'example', '--no-build', '--urls', url],
+        { cwd: new URL('../..', import.meta.url), detached: true, stdio: 'ignore' });
+    const exited = new Promise((_, fail) => server.on('exit', code => fail(new Error(`the example stopped (${code}); build it first`))));
+    for (let i = 0; ; i++) {
+        if (await Promise.race([fetch(url).then(r => r.ok, () => false), exited])) { break; }
+        if (i > 240) { throw new Error('the example did not answer'); }
+        await new Promise(r => setTimeout(r, 500));
+    }
+    browser = await chromium.launch({ executablePath: '/usr/bin/chromium', headless: true, args: ['--no-sandbox',
+        '--disable-gpu', '--disable-quic', '--no-first-run', '--disable-background-networking', '--disable-component-update', '--disable-sync'] });
+});
+
+after(async () => {
+    await browser?.close();
+    if (server?.exitCode === null) { process.kill(-server.pid); }
+});
+
+afterEach(() => context?.close());
+
+async function open(initScript) {
+    context = await browser.newContext({ viewport: { width: 1300, height: 1000 } });
+    context.setDefaultTimeout(15000);
+    if (initScript) { await context.addInitScript(initScript); }
+    page = await context.newPage();
+    await page.goto(url);
+    await event(page, 'Planning').waitFor();
+    return page;
+}
+
+const box = locator => locator.boundingBox();
+const near = (a, b, what) => assert.ok(Math.abs(a - b) <= 3, `${what}: ${a} is not at ${b}`);
+
+async function until(check) {
+    for (let i = 0; ; i++) {
+        try { return await check(); } catch (err) { if (i > 50) { throw err; } }
+        await new Promise(r => setTimeout(r, 100));
+    }
+}
+
+// Presses at (x, y), moves dy pixels down in steps and lets go.
+async function drag(x, y, dy) {
+    await page.mouse.move(x, y);
+    await page.mouse.down();
+    await page.mouse.move(x, y + dy / 2, { steps: 5 });
+    await page.mouse.move(x, y + dy, { steps: 5 });
+    await page.mouse.up();
+}
+
+test('Week view shows an appointment at its time', async () => {
+    await open();
+    const b = await box(event(page, 'Planning')), ten = await box(cell(page, at(10)));
+    near(b.y, ten.y, 'top');
+    near(b.y + b.height, ten.y + 3 * ten.height, 'bottom');
+    assert.ok(b.x >= ten.x && b.x < ten.x + ten.width, 'in the column of today');
+});
+
+test('clicking a free cell and saving a subject adds the appointment', async () => {
+    await open();
+    await cell(page, at(13)).click();
+    await page.fill('.e-quick-popup-wrapper .e-subject', 'Review');
+    await page.click('.e-quick-popup-wrapper .e-event-create');
+    await event(page, 'Review').waitFor();
+    const b = await box(event(page, 'Review')), content = await box(page.locator('.e-content-wrap'));
+    near(b.y, (await box(cell(page, at(13)))).y, 'top');
+    assert.ok(b.y >= content.y && b.y + b.height <= content.y + content.height, 'in sight');
+});
+
+test('an appointment opens its quick info popup, and Delete removes it', async () => {
+    await open();
+    await event(page, 'Planning').click();
+    await page.locator('.e-quick-popup-wrapper .e-event-popup', { hasText: 'Planning' }).waitFor();
+    await page.click('.e-quick-popup-wrapper .e-event-delete');
+    await page.click('.e-quick-dialog .e-quick-alertok');
+    await event(page, 'Planning').waitFor({ state: 'detached' });
+});
+
+test('dragging an appointment one hour down moves it', async () => {
+    await open();
+    const b = await box(event(page, 'Planning')), hour = 2 * (await box(cell(page, at(10)))).height;
+    await drag(b.x + b.width / 2, b.y + 30, hour);
+    await until(async () => assert.match(await event(page, 'Planning').getAttribute('aria-label'), /11:00.*12:30/));
+    near((await box(event(page, 'Planning'))).y, (await box(cell(page, at(11)))).y, 'top');
+});
+
+test('dragging the bottom edge lengthens an appointment', async () => {
+    await open();
+    const b = await box(event(page, 'Planning')), hour = 2 * (await box(cell(page, at(10)))).height;
+    await event(page, 'Planning').hover();
+    await drag(b.x + b.width / 2, b.y + b.height - 2, hour);
+    await until(async () => assert.match(await event(page, 'Planning').getAttribute('aria-label'), /10:00.*12:30/));
+    const after = await box(event(page, 'Planning'));
+    near(after.y, b.y, 'top');
+    near(after.height, b.height + hour, 'height');
+});
+
+test('the date range button opens a calendar, and picking a date navigates', async () => {
+    await open();
+    await page.click('.e-date-range button');
+    await page.click('.e-header-popup.e-popup-open .e-next');
+    await page.locator('.e-header-popup .e-cell:not(.e-other-month) .e-day', { hasText: /^15$/ }).click();
+    await page.locator(`.e-header-cells[data-date="${at(0, 15, now.getMonth() + 1)}"]`).waitFor();
+    await page.locator('.e-header-popup.e-popup-open').waitFor({ state: 'detached' });
+});
+
+test('the agent tool createEvent adds an appointment once allowed', async () => {
+    await open(() => {
+        const tools = window.agentTools = {};
+        Object.defineProperty(navigator, 'modelContext', { value: { registerTool(t) { tools[t.name] = t; }, unregisterTool(name) { delete tools[name]; } } });
+    });
+    const result = page.evaluate(async () => {
+        const createEvent = await new Promise(r => { const t = setInterval(() => {
+            const tool = Object.values(window.agentTools).find(x => x.name.endsWith('_createEvent'));
+            if (tool) { clearInterval(t); r(tool); }
+        }, 50); });
+        const d = new Date(), day = `${d.getFullYear()}-${String(d.getMonth() + 1).padStart(2, '0')}-${String(d.getDate()).padStart(2, '0')}`;
+        return createEvent.execute({ eventData: { Subject: 'Agent call', StartTime: day + 'T14:00:00', EndTime: day + 'T15:00:00' } });
+    });
+    await page.locator('.e-quick-dialog', { hasText: 'Agent call' }).locator('.e-quick-alertok').click();
+    assert.match((await result).content[0].text, /"success":true/);
+    await event(page, 'Agent call').waitFor();
+    near((await box(event(page, 'Agent call'))).y, (await box(cell(page, at(14)))).y, 'top');
+});
