@@ -1,5 +1,5 @@
-// Browser tests of the gestures that only the browser script carries. They start the example on
-// 127.0.0.1:5099 (built beforehand, e.g. by `dotnet test`), drive Debian's chromium through
+// Browser tests of the gestures that only the browser script carries. They build and start the
+// example on 127.0.0.1:5099, drive Debian's chromium through
 // playwright-core (launch gives it a new empty --user-data-dir), open a fresh context (fresh page
 // data and storage) for each test, and stop the example at the end.
 import { test, before, after, afterEach } from 'node:test';
@@ -17,12 +17,12 @@ let server, browser, context, page;
 
 before(async () => {
     if (await fetch(url).then(() => true, () => false)) { throw new Error(`something else answers on ${url}`); }
-    server = spawn('dotnet', ['run', '--project', 'example', '--no-build', '--urls', url],
+    server = spawn('dotnet', ['run', '--project', 'example', '--urls', url],
         { cwd: new URL('../..', import.meta.url), detached: true, stdio: 'ignore' });
-    const exited = new Promise((_, fail) => server.on('exit', code => fail(new Error(`the example stopped (${code}); build it first`))));
+    const exited = new Promise((_, fail) => server.on('exit', code => fail(new Error(`the example stopped (${code})`))));
     for (let i = 0; ; i++) {
         if (await Promise.race([fetch(url).then(r => r.ok, () => false), exited])) { break; }
-        if (i > 240) { throw new Error('the example did not answer'); }
+        if (i > 600) { throw new Error('the example did not answer'); }
         await new Promise(r => setTimeout(r, 500));
     }
     browser = await chromium.launch({ executablePath: '/usr/bin/chromium', headless: true, args: ['--no-sandbox',
