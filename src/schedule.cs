@@ -442,6 +442,8 @@ namespace Syncfusion.Blazor.Schedule
                     // JS runtime disconnected or transient teardown errors must not surface from fire-and-forget disposal.
                     Debug.WriteLine($"[WebMCP] JS disconnect during Dispose for dataId={dataId}: {ex.Message}");
                 }
+
+                await DisposeComponentAsync(null).ConfigureAwait(true);
             }))();
 
         }
