@@ -952,7 +952,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// </summary>
         public async Task CallStateHasChanged()
         {
-            if (ActiveViewOptions.AllowVirtualScrolling && Parent.ResourceBase?.LastResourceLevel?.Count > 0 && ActiveViewOptions.Group.Resources?.Length > 0 && !Parent.UIStateValues.IsGroupAdaptive)
+            if (ActiveViewOptions.Group.Resources?.Length > 0 && Parent.ResourceBase?.LastResourceLevel?.Count > 0)
             {
                 Parent.ResourceBase.SetRenderedResource(levels);
             }
