@@ -362,7 +362,7 @@ namespace Syncfusion.Blazor.Schedule
                 // IsResourceScroll stays false on this full-refresh path; UpdateContent is the
                 // path that sets it to true.
                 IsResourceScroll = false;
-                if ((ResourceBase.LastResourceLevel?.Count ?? 0) < 2)
+                if (ResourceBase.ResourceTreeLevel != null && (ResourceBase.LastResourceLevel?.Count ?? 0) < 2)
                 {
                     ResourceBase.CreateResourceColumn();
                 }
@@ -443,6 +443,8 @@ namespace Syncfusion.Blazor.Schedule
                     // JS runtime disconnected or transient teardown errors must not surface from fire-and-forget disposal.
                     Debug.WriteLine($"[WebMCP] JS disconnect during Dispose for dataId={dataId}: {ex.Message}");
                 }
+
+                await DisposeComponentAsync(null).ConfigureAwait(true);
             }))();
 
         }
