@@ -589,6 +589,14 @@ namespace Syncfusion.Blazor.Schedule.Internal
             }
         }
 
+        /// <inheritdoc />
+        protected override void OnAfterRender(bool firstRender)
+        {
+            // The event's fields are loaded only in the render that opens the editor; the
+            // editor's own later renders (a box ticked, a list picked) keep the user's edits.
+            IsFirst = false;
+        }
+
         /// <summary>
         /// Called on every render from the markup. It maps each field name to either a
         /// ValidationRules object converted to a dictionary or the raw rule object as given. Only
