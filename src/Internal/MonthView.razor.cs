@@ -952,7 +952,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// </summary>
         public async Task CallStateHasChanged()
         {
-            Parent.ResourceBase.SetRenderedResource(levels);
+            if (Parent.IsResourceScroll) Parent.ResourceBase.SetRenderedResource(levels);
             contentSlots = await GetContentSlots();
             if (activeViewOptions.EnableVirtualMask)
             {
