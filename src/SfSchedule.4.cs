@@ -663,7 +663,7 @@ namespace Syncfusion.Blazor.Schedule
             this.UIStateValues.GroupIndex = 0;
             base.InvokeAsync(() =>
             {
-                return RefreshLayout(true);
+                return RenderLayout(true);
             });
         }
 

@@ -668,7 +668,7 @@ namespace Syncfusion.Blazor.Schedule
             UIStateValues.GroupIndex = 0;
             // The resource refresh is queued through InvokeAsync and not awaited, so this method
             // returns before the resource rows are rebuilt.
-            InvokeAsync(() => RefreshLayout(true));
+            InvokeAsync(() => RenderLayout(true));
         }
 
         /// <summary>

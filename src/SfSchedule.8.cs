@@ -241,7 +241,7 @@ namespace Syncfusion.Blazor.Schedule
         /// <returns>
         /// The task.
         /// </returns>
-        private async Task ChangeResource(int groupIndex)
+        internal async Task ChangeResource(int groupIndex)
         {
             // The group index is stored before anything else, so GetActiveViewOptions below
             // already sees the new group.

@@ -147,7 +147,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     // switches to the new group.
                     Parent.ActiveCellData = null;
                     Parent.IsUserInitiated = true;
-                    await Parent.OnResourceClick(groupIndex);
+                    await Parent.ChangeResource(groupIndex);
                 }
                 else
                 {
