@@ -361,7 +361,7 @@ namespace Syncfusion.Blazor.Schedule
                 // IsResourceScroll stays false on this full-refresh path; UpdateContent is the
                 // path that sets it to true.
                 IsResourceScroll = false;
-                if ((ResourceBase.LastResourceLevel?.Count ?? 0) < 2)
+                if ((ResourceBase.LastResourceLevel?.Count ?? 0) < 2 && ResourceBase.ResourceTreeLevel != null)
                 {
                     ResourceBase.CreateResourceColumn();
                 }

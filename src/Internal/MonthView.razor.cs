@@ -952,7 +952,11 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// </summary>
         public async Task CallStateHasChanged()
         {
-            Parent.ResourceBase.SetRenderedResource(levels);
+            if (ActiveViewOptions.AllowVirtualScrolling && Parent.ResourceBase?.LastResourceLevel?.Count > 0 && ActiveViewOptions.Group.Resources?.Length > 0 && !Parent.UIStateValues.IsGroupAdaptive)
+            {
+                Parent.ResourceBase.SetRenderedResource(levels);
+            }
+
             contentSlots = await GetContentSlots();
             if (activeViewOptions.EnableVirtualMask)
             {
