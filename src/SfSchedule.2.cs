@@ -634,6 +634,16 @@ namespace Syncfusion.Blazor.Schedule
                         await Task.Yield();
                     }
                 }
+                if (AllowInline)
+                {
+                    // Inline editing replaces the quick popup, as in OnEventClick: the script puts
+                    // an input on the subject and calls SaveInlineAppointment.
+                    EventFields.ResourceFields!.Data = EventFields.ResourceFields.PrevData = appointmentData.ActualAppointment!;
+                    EventFields.ResourceFields.GroupIndex = groupIndex;
+                    await InvokeMethod("sfBlazor.Schedule.inlineEdit", dataId, "Event", ActiveViewOptions!.EventTemplate != null, eventGuid.ToString(), isServerBinding, null, appointmentData.Subject).ConfigureAwait(true);
+                    return;
+                }
+
                 await OnEventQuickPopupOpen(eventGuid, false, isServerBinding).ConfigureAwait(true);
             }
         }
