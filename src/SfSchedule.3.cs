@@ -480,6 +480,11 @@ namespace Syncfusion.Blazor.Schedule
             // Resized is raised only after both overlap checks pass, and the handler can set
             // Cancel to skip the save.
             await SfBaseUtils.InvokeEvent<ResizeEventArgs<TValue>>(Delegates?.Resized, resizeArgs).ConfigureAwait(true);
+            // The save works on a clone and the stored times are restored, so a cancelled or
+            // refused (blocked) resize leaves no new times in the stored appointment.
+            resizeArgs.Data = ScheduleUtils.CloneData(resizeArgs.Data);
+            ScheduleUtils.SetValue(overlapStartTime, EventFields.StartTime, eventData.ActualAppointment);
+            ScheduleUtils.SetValue(overlapEndTime, EventFields.EndTime, eventData.ActualAppointment);
             if (!resizeArgs.Cancel)
             {
                 // Times equal to the processed appointment's start and end mean the resize changed
@@ -492,7 +497,7 @@ namespace Syncfusion.Blazor.Schedule
                 // A non-recurring appointment is saved as a clone with Save.
                 if (string.IsNullOrEmpty(eventData.RecurrenceRule))
                 {
-                    await (CrudModule?.SaveEvent(ScheduleUtils.CloneData(eventData.ActualAppointment), CurrentAction.Save)).ConfigureAwait(true);
+                    await (CrudModule?.SaveEvent(ScheduleUtils.CloneData(resizeArgs.Data), CurrentAction.Save)).ConfigureAwait(true);
                 }
                 else
                 {
