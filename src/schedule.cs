@@ -3,10 +3,10 @@
  * rendered layout and answers calls coming back from the browser script. SetTimezoneInfo must run
  * before GetCurrentTime is useful, because the conversion is skipped while TimezoneInfo is null.
  * RenderLayout drives RefreshLayout, then UpdateLayout only when resources are refreshed, then the
- * header overflow check. ExpandcollapseResource, SetRenderedCount and OnContentUpdate all end in
- * ResourceBase.ContentUpdate. Popup resource text is read from ResourceCollection and
- * ResourceBase.LastResourceLevel, and disposal releases element references before starting script
- * clean-up without waiting for it.
+ * header overflow check. ExpandcollapseResource runs ISchedule.ExpandCollapse; SetRenderedCount
+ * and OnContentUpdate end in ResourceBase.ContentUpdate. Popup resource text is read from
+ * ResourceCollection and ResourceBase.LastResourceLevel, and disposal releases element references
+ * before starting script clean-up without waiting for it.
  */
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -315,12 +315,15 @@ namespace Syncfusion.Blazor.Schedule
                 if (this.UIStateValues.IsGroupAdaptive != prevIsGroupAdaptive)
                 {
                     this.IsRefreshEvents = false;
-                    await this.RefreshLayout();
+                    // As a navigation does: the root draws the device class and the compact
+                    // resource toolbar, and the view lays out the one resource it shows.
+                    await this.RenderLayout();
                 }
                 else
                 {
                     this.HeaderRef?.RefreshToolbar(refresh: true);
                     this.EventTooltipRef?.CallStateHasChanged();
+                    await this.CallStateHasChanged();
                 }
             }
             if (this.SyncfusionService.IsFirstBaseResource && CultureInfo.CurrentCulture.Name != "en-US")
