@@ -101,10 +101,8 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         return;
                     }
 
-                    if (Parent.IsScriptLoaded)
-                    {
-                        await Parent.InvokeMethod("sfBlazor.Schedule.dataReady", new object[] { Parent.dataId, null, Parent.HideEmptyAgendaDays ? Parent.EventProcessed.Count : RenderDates.Count, isScrollTop });
-                    }
+                    // Sent on a first load too: the script keeps the count until its initialize.
+                    await Parent.InvokeMethod("sfBlazor.Schedule.dataReady", new object[] { Parent.dataId, null, Parent.HideEmptyAgendaDays ? Parent.EventProcessed.Count : RenderDates.Count, isScrollTop });
                     this.isScrollTop = false;
                 }
 

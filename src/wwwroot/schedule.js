@@ -21,6 +21,7 @@
     var LIST_VIEWS = '.e-agenda-view, .e-month-agenda-view, .e-year-view';
     var instances = {};
     var webMcpNames = {};
+    var agendaCounts = {};
 
     // ------------------------------------------------------------------ dates and small helpers
 
@@ -294,15 +295,21 @@
                 var index = +app.getAttribute('data-columns') || 0;
                 var width = col.width * 0.92 / count;
                 placeAt(app, col.left + index * width, top, width - 1, height - 1);
-                toArray(app.querySelectorAll('.e-event-buffer')).forEach(function (buffer) {
-                    var px = (+buffer.getAttribute('data-buffer-duration') || 0) * 60000 / slot * col.slotHeight;
-                    buffer.style.position = 'absolute';
-                    buffer.style.left = '0';
-                    buffer.style.right = '0';
-                    buffer.style.height = px + 'px';
-                    buffer.style.top = buffer.classList.contains('e-event-buffer-before') ? (-px) + 'px' : '100%';
-                });
+                placeBuffers(app, 60000 / slot * col.slotHeight, false);
             });
+        });
+    }
+
+    // Buffer bands sit outside the appointment's box, before and after it, sized by their minutes:
+    // above and below it in the day columns, left and right of it in the timeline rows.
+    function placeBuffers(app, pxPerMinute, across) {
+        toArray(app.querySelectorAll('.e-event-buffer')).forEach(function (buffer) {
+            var px = (+buffer.getAttribute('data-buffer-duration') || 0) * pxPerMinute;
+            buffer.style.position = 'absolute';
+            buffer.style[across ? 'top' : 'left'] = '0';
+            buffer.style[across ? 'bottom' : 'right'] = '0';
+            buffer.style[across ? 'width' : 'height'] = px + 'px';
+            buffer.style[across ? 'left' : 'top'] = buffer.classList.contains('e-event-buffer-before') ? (-px) + 'px' : '100%';
         });
     }
 
@@ -415,6 +422,7 @@
             } else {
                 var top = b.top + (isTimeline(s) ? 2 : headerHeight(p.cell)) + (+app.getAttribute('data-index') || 0) * EVENT_HEIGHT;
                 placeAt(app, x + 1, top, w - 3, EVENT_HEIGHT - 2);
+                if (timed && end > p.start) { placeBuffers(app, w / (end - p.start) * 60000, true); }
             }
         });
     }
@@ -499,8 +507,16 @@
                 var rows = toArray(cw.querySelectorAll('.e-content-table > tbody > tr'));
                 var h = rows.length ? Math.floor(cw.clientHeight / rows.length) - 1 : 0;
                 rows.forEach(function (tr) { toArray(tr.children).forEach(function (td) { td.style.height = Math.max(h, 70) + 'px'; }); });
+            } else if (viewName(s) === 'MonthAgenda') {
+                // Day cells kept from the Month view drop the heights it gave them.
+                toArray(cw.querySelectorAll('.e-content-table td')).forEach(function (td) { td.style.height = ''; });
             }
         }
+        // Each week number stands beside its row of days.
+        var weekRows = toArray(cw.querySelectorAll('.e-content-table > tbody > tr'));
+        toArray(v.querySelectorAll('.e-week-number-wrapper tr')).forEach(function (tr, i) {
+            if (weekRows[i]) { tr.style.height = rectOf(weekRows[i]).height + 'px'; }
+        });
         var clientH = cw.clientHeight;
         toArray(v.querySelectorAll('.e-time-cells-wrap, .e-resource-column-wrap, .e-week-number-wrapper, .e-month-header-wrapper')).forEach(function (w) {
             if (cw.style.height) { w.style.height = clientH + 'px'; }
@@ -594,7 +610,7 @@
         toArray(cw.querySelectorAll('.e-agenda-cells[data-date]')).forEach(function (c) { days[c.getAttribute('data-date')] = 1; });
         var shown = Math.max(Object.keys(days).length, 1);
         var index = s.agendaIndex || 0;
-        if (cw.scrollTop + cw.clientHeight >= cw.scrollHeight - 2 && index + shown - 1 < (s.agendaCount || 0)) {
+        if (cw.scrollTop + cw.clientHeight >= cw.scrollHeight - 2 && index + shown - 1 < (agendaCounts[s.id] || 0)) {
             index = index + Math.max(shown - 1, 1);
         } else if (cw.scrollTop <= 0 && index > 0) {
             index = Math.max(0, index - Math.max(shown - 1, 1));
@@ -1248,10 +1264,11 @@
         },
 
         dataReady: function (dataId, isGroupAdaptive, count, isScrollTop) {
+            // The Agenda view's count may come before initialize has made the instance.
+            if (arguments.length >= 3) { agendaCounts[dataId] = count || 0; }
             var s = get(dataId);
             if (!s) { return; }
             if (arguments.length >= 3) {
-                s.agendaCount = count || 0;
                 if (isScrollTop) {
                     s.agendaIndex = 0;
                     var cw = contentWrap(s);
@@ -1401,7 +1418,8 @@
             var scope = isQuickPopup ? s.el.querySelector('.e-quick-popup-wrapper') : document;
             if (!scope) { return; }
             var esc = window.CSS && CSS.escape ? CSS.escape(fieldName) : fieldName;
-            var field = scope.querySelector('#' + esc) || scope.querySelector('[name="' + fieldName + '"]') ||
+            // The quick popup's fields carry their name behind "QuickInfo".
+            var field = (isQuickPopup && scope.querySelector('#QuickInfo' + esc)) || scope.querySelector('#' + esc) || scope.querySelector('[name="' + fieldName + '"]') ||
                 (isQuickPopup ? scope.querySelector('.e-subject.e-field, input') : null);
             if (!field) { return; }
             var box = isQuickPopup ? scope : (field.closest('.e-dialog, .e-schedule-dialog') || document.body);

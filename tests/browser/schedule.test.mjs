@@ -47,6 +47,16 @@ async function open(initScript) {
 }
 
 const box = locator => locator.boundingBox();
+// The part of an element's box that the ancestors which clip their content leave in sight.
+const shown = locator => locator.evaluate(el => {
+    const r = el.getBoundingClientRect(), v = { top: r.top, bottom: r.bottom, left: r.left, right: r.right };
+    for (let p = el.parentElement; p; p = p.parentElement) {
+        if (getComputedStyle(p).overflow === 'visible') { continue; }
+        const c = p.getBoundingClientRect();
+        v.top = Math.max(v.top, c.top); v.bottom = Math.min(v.bottom, c.bottom); v.left = Math.max(v.left, c.left); v.right = Math.min(v.right, c.right);
+    }
+    return { x: v.left, y: v.top, width: Math.max(0, v.right - v.left), height: Math.max(0, v.bottom - v.top) };
+});
 const near = (a, b, what) => assert.ok(Math.abs(a - b) <= 3, `${what}: ${a} is not at ${b}`);
 
 async function until(check) {
@@ -76,6 +86,15 @@ test('Week view shows an appointment at its time', async () => {
 test('clicking a free cell and saving a subject adds the appointment', async () => {
     await open();
     await cell(page, at(13)).click();
+    // The subject is required: an empty one is refused with a message under the field.
+    await page.click('.e-quick-popup-wrapper .e-event-create');
+    const message = page.locator('#Subject_Error', { hasText: 'This field is required.' });
+    await message.waitFor();
+    await until(async () => {
+        const field = await box(page.locator('.e-quick-popup-wrapper .e-subject')), m = await box(message);
+        near(m.y, field.y + field.height + 2, 'message top');
+        near(m.x, field.x, 'message left');
+    });
     await page.fill('.e-quick-popup-wrapper .e-subject', 'Review');
     await page.click('.e-quick-popup-wrapper .e-event-create');
     await event(page, 'Review').waitFor();
@@ -138,4 +157,62 @@ test('the agent tool createEvent adds an appointment once allowed', async () => 
     assert.match((await result).content[0].text, /"success":true/);
     await event(page, 'Agent call').waitFor();
     near((await box(event(page, 'Agent call'))).y, (await box(cell(page, at(14)))).y, 'top');
+});
+
+test('buffer bands show before and after an appointment, in Week and in Timeline Day', async () => {
+    await open();
+    const planning = event(page, 'Planning');
+    await planning.scrollIntoViewIfNeeded();
+    // 30 minutes before (one cell) and 15 after (half a cell), above and below the box.
+    const slot = (await box(cell(page, at(10)))).height;
+    let b = await box(planning), before = await shown(planning.locator('.e-event-buffer-before')), after = await shown(planning.locator('.e-event-buffer-after'));
+    near(before.y + before.height, b.y, 'before band bottom');
+    near(before.height, slot, 'before band height');
+    near(after.y, b.y + b.height, 'after band top');
+    near(after.height, slot / 2, 'after band height');
+
+    await page.click('.e-toolbar-item.e-views.e-timeline-day');
+    await page.locator('.e-timeline-day-view').waitFor();
+    await until(async () => assert.ok((await box(planning)).width > 50, 'placed'));
+    await planning.scrollIntoViewIfNeeded();
+    const width = (await box(page.locator(`.e-timeline-day-view td.e-work-cells[data-date="${at(10)}"]`).first())).width;
+    b = await box(planning);
+    before = await shown(planning.locator('.e-event-buffer-before'));
+    after = await shown(planning.locator('.e-event-buffer-after'));
+    near(before.x + before.width, b.x, 'before band right');
+    near(before.width, width, 'before band width');
+    near(after.x, b.x + b.width, 'after band left');
+    near(after.width, width / 2, 'after band width');
+    assert.ok((await shown(planning.locator('.e-subject'))).height > 10, 'the subject stays in sight');
+});
+
+test('Month Agenda marks the days with appointments and keeps each week number beside its row', async () => {
+    await open();
+    await page.click('.e-toolbar-item.e-views.e-month');
+    await page.locator('.e-month-view').waitFor();
+    await page.click('.e-toolbar-item.e-views.e-month-agenda');
+    await page.locator('.e-month-agenda-view').waitFor();
+    await until(async () => {
+        const weeks = page.locator('.e-month-agenda-view .e-week-number'), rows = page.locator('.e-month-agenda-view .e-content-table > tbody > tr');
+        assert.equal(await weeks.count(), await rows.count());
+        for (let i = 0; i < await rows.count(); i++) {
+            const w = await box(weeks.nth(i)), r = await box(rows.nth(i));
+            near(w.y, r.y, `week ${i} top`);
+            near(w.height, r.height, `week ${i} height`);
+        }
+    });
+    const today = page.locator(`.e-month-agenda-view td.e-work-cells[data-date="${at(0)}"]`);
+    const mark = await box(today.locator('.e-appointment-indicator'));
+    assert.ok(mark.height > 0 && mark.y >= (await box(today.locator('.e-date-header'))).y, 'a mark under the day number');
+    const list = await box(page.locator('.e-month-agenda-view .e-appointment', { hasText: 'Planning' })), content = await box(page.locator('.e-content-wrap'));
+    assert.ok(list.y + list.height <= content.y + content.height, 'the day\'s list inside the scheduler');
+});
+
+test('Agenda opened straight from the page loads further days at the end of its scroll', async () => {
+    await open(() => localStorage.setItem('example-schedule', JSON.stringify({ currentView: 'Agenda', viewIndex: 5,
+        selectedDate: new Date(Date.now() - new Date().getTimezoneOffset() * 60000).toISOString().slice(0, 10) + 'T00:00:00' })));
+    const first = () => page.locator('.e-agenda-view .e-agenda-cells[data-date]').first().getAttribute('data-date');
+    const before = +(await first());
+    await page.locator('.e-content-wrap').evaluate(cw => { cw.scrollTop = cw.scrollHeight; });
+    await until(async () => assert.ok(+(await first()) > before, 'later days are shown'));
 });
