@@ -172,7 +172,7 @@ test('buffer bands show before and after an appointment, in Week and in Timeline
     near(after.height, slot / 2, 'after band height');
 
     await page.click('.e-toolbar-item.e-views.e-timeline-day');
-    await page.locator('.e-timeline-day-view').waitFor();
+    await page.locator('.e-table-wrap.e-timeline-day-view').waitFor();
     await until(async () => assert.ok((await box(planning)).width > 50, 'placed'));
     await planning.scrollIntoViewIfNeeded();
     const width = (await box(page.locator(`.e-timeline-day-view td.e-work-cells[data-date="${at(10)}"]`).first())).width;
@@ -189,9 +189,9 @@ test('buffer bands show before and after an appointment, in Week and in Timeline
 test('Month Agenda marks the days with appointments and keeps each week number beside its row', async () => {
     await open();
     await page.click('.e-toolbar-item.e-views.e-month');
-    await page.locator('.e-month-view').waitFor();
+    await page.locator('.e-table-wrap.e-month-view').waitFor();
     await page.click('.e-toolbar-item.e-views.e-month-agenda');
-    await page.locator('.e-month-agenda-view').waitFor();
+    await page.locator('.e-table-wrap.e-month-agenda-view').waitFor();
     await until(async () => {
         const weeks = page.locator('.e-month-agenda-view .e-week-number'), rows = page.locator('.e-month-agenda-view .e-content-table > tbody > tr');
         assert.equal(await weeks.count(), await rows.count());
