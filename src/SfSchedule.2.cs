@@ -495,12 +495,6 @@ namespace Syncfusion.Blazor.Schedule
         }
 
         /// <summary>
-        /// Shifts each item by the millisecond offset from CalculateTotalDuration, using the first
-        /// item's already adjusted start as the reference. For copies it also assigns sequential
-        /// ids starting at the value GetMaxEventId returns. Items with a recurrence rule keep their
-        /// times.
-        /// </summary>
-        /// <summary>
         /// The milliseconds by which a pasted item moves: from the first copied item's start to the
         /// start of the target cell.
         /// </summary>
@@ -509,6 +503,12 @@ namespace Syncfusion.Blazor.Schedule
             return (eventDetails.StartTime - initialEventTime).TotalMilliseconds;
         }
 
+        /// <summary>
+        /// Shifts each item by the millisecond offset from CalculateTotalDuration, using the first
+        /// item's already adjusted start as the reference. For copies it also assigns sequential
+        /// ids starting at the value GetMaxEventId returns. Items with a recurrence rule keep their
+        /// times.
+        /// </summary>
         private List<TValue> PrepareEventData(List<TValue> selectedEventData, CellClickEventArgs eventDetails, bool isCut)
         {
             // The list is never empty here, because ProcessPasteAsync returns before this point

@@ -517,9 +517,6 @@ namespace Syncfusion.Blazor.Schedule.Internal
         }
 
         /// <summary>
-        /// Refreshes the popup state and renders it again
-        /// </summary>
-        /// <summary>
         /// Opens the popup of the clicked appointment, after the click timer.
         /// </summary>
         internal Task OnEventPopupOpen()
@@ -527,6 +524,9 @@ namespace Syncfusion.Blazor.Schedule.Internal
             return ((ISchedule)parent!).OpenEditor(AppointmentData!.UniqueId, IsTapHold, false);
         }
 
+        /// <summary>
+        /// Refreshes the popup state and renders it again
+        /// </summary>
         internal void CallStateHasChanged()
         {
             // Setting the disable property for cell and event type

@@ -36,11 +36,6 @@
 
     function dayOf(ms) { return ms - (((ms % DAY) + DAY) % DAY); }
 
-    function nowWall() {
-        var d = new Date();
-        return Date.UTC(d.getFullYear(), d.getMonth(), d.getDate(), d.getHours(), d.getMinutes(), d.getSeconds());
-    }
-
     function timeOfDay(text) {
         var p = String(text || '0:0').split(':');
         return ((+p[0] || 0) * 60 + (+p[1] || 0)) * 60000;
@@ -495,6 +490,7 @@
         var v = viewEl(s);
         var cw = contentWrap(s);
         if (!v || !cw) { return; }
+        var rows = toArray(cw.querySelectorAll('.e-content-table > tbody > tr'));
         if (o.height && o.height !== 'auto') {
             // Measuring without a height drops the scroll position, so it is put back.
             var top = cw.scrollTop, left = cw.scrollLeft;
@@ -504,18 +500,16 @@
             cw.scrollTop = top;
             cw.scrollLeft = left;
             if (viewName(s) === 'Month' && !o.rowAutoHeight) {
-                var rows = toArray(cw.querySelectorAll('.e-content-table > tbody > tr'));
                 var h = rows.length ? Math.floor(cw.clientHeight / rows.length) - 1 : 0;
                 rows.forEach(function (tr) { toArray(tr.children).forEach(function (td) { td.style.height = Math.max(h, 70) + 'px'; }); });
             } else if (viewName(s) === 'MonthAgenda') {
                 // Day cells kept from the Month view drop the heights it gave them.
-                toArray(cw.querySelectorAll('.e-content-table td')).forEach(function (td) { td.style.height = ''; });
+                rows.forEach(function (tr) { toArray(tr.children).forEach(function (td) { td.style.height = ''; }); });
             }
         }
         // Each week number stands beside its row of days.
-        var weekRows = toArray(cw.querySelectorAll('.e-content-table > tbody > tr'));
         toArray(v.querySelectorAll('.e-week-number-wrapper tr')).forEach(function (tr, i) {
-            if (weekRows[i]) { tr.style.height = rectOf(weekRows[i]).height + 'px'; }
+            if (rows[i]) { tr.style.height = rectOf(rows[i]).height + 'px'; }
         });
         var clientH = cw.clientHeight;
         toArray(v.querySelectorAll('.e-time-cells-wrap, .e-resource-column-wrap, .e-week-number-wrapper, .e-month-header-wrapper')).forEach(function (w) {
