@@ -358,6 +358,8 @@ namespace Syncfusion.Blazor.Schedule
             this.allowInline = this.AllowInline;
             this.allowResizing = this.AllowResizing;
             this.allowMultiDrag = this.AllowMultiDrag;
+            this.allowMultiRowSelection = this.AllowMultiRowSelection;
+            this.allowMultiCellSelection = this.AllowMultiCellSelection;
             this.currentView = this.CurrentView;
             this.dateFormat = this.DateFormat;
             this.timeFormat = this.TimeFormat;

@@ -146,7 +146,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     break;
                 }
 
-                var currentEvents = Parent.EventBase.FilterSplittedEvents(date, date.AddDays(1).AddTicks(-1), Parent.EventProcessed);
+                var currentEvents = Parent.EventBase.FilterSplittedEvents(date, date.AddDays(1), Parent.EventProcessed);
                 i = i + (Parent.HideEmptyAgendaDays ? currentEvents.Count : 1);
                 currentEvents.ForEach(x =>
                 {

@@ -208,6 +208,17 @@ test('Month Agenda marks the days with appointments and keeps each week number b
     assert.ok(list.y + list.height <= content.y + content.height, 'the day\'s list inside the scheduler');
 });
 
+test('Year view keeps each week number to the height of its row of day numbers', async () => {
+    await open();
+    await page.click('.e-toolbar-item.e-views.e-year');
+    await page.locator('.e-table-wrap.e-year-view').waitFor();
+    const heights = await page.locator('.e-year-view .e-month-calendar tr:has(> .e-week-number)').evaluateAll(rows => rows.map(r =>
+        [r.querySelector('.e-week-number').getBoundingClientRect().height, r.querySelector('.e-day').getBoundingClientRect().height]));
+    assert.ok(heights.length > 0, 'week numbers shown');
+    // A row holds a day number and at most a mark under it, not the Month view's tall week cell.
+    for (const [week, day] of heights) { assert.ok(week < 2 * day, `a week number ${week} px tall beside ${day} px day numbers`); }
+});
+
 test('Agenda opened straight from the page loads further days at the end of its scroll', async () => {
     await open(() => localStorage.setItem('example-schedule', JSON.stringify({ currentView: 'Agenda', viewIndex: 5,
         selectedDate: new Date(Date.now() - new Date().getTimezoneOffset() * 60000).toISOString().slice(0, 10) + 'T00:00:00' })));
