@@ -215,7 +215,7 @@ test('Year view keeps each week number to the height of its row of day numbers',
     const heights = await page.locator('.e-year-view .e-month-calendar tr:has(> .e-week-number)').evaluateAll(rows => rows.map(r =>
         [r.querySelector('.e-week-number').getBoundingClientRect().height, r.querySelector('.e-day').getBoundingClientRect().height]));
     assert.ok(heights.length > 0, 'week numbers shown');
-    // A row holds a day number and at most a mark under it, not the Month view's tall week cell.
+    // A row holds a day number and at most a mark under it, not the stylesheet's 80 px week cell.
     for (const [week, day] of heights) { assert.ok(week < 2 * day, `a week number ${week} px tall beside ${day} px day numbers`); }
 });
 
