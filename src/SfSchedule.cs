@@ -72,8 +72,8 @@ namespace Syncfusion.Blazor.Schedule
         private bool _webMcpToolsRegistered;
         /// <summary>
         /// Backing copies of parameter values. SetViewIndex keeps currentView equal to CurrentView,
-        /// and the first-render code passes selectedDate and currentView to
-        /// SfBaseUtils.UpdateProperty as the previous values together with the matching Changed
+        /// and the first-render code gives selectedDate and currentView the restored values and passes
+        /// their previous values to SfBaseUtils.UpdateProperty together with the matching Changed
         /// callback.
         /// </summary>
         private int agendaDaysCount;
@@ -932,10 +932,14 @@ namespace Syncfusion.Blazor.Schedule
                         // invariant culture, and a negative saved viewIndex leaves ViewIndex
                         // unchanged.
                         var persistProp = JsonSerializer.Deserialize<Dictionary<string, object>>(oldProperties.ToString());
-                        this.SelectedDate = Convert.ToDateTime(persistProp?["selectedDate"].ToString(), CultureInfo.InvariantCulture);
-                        await SfBaseUtils.UpdateProperty<DateTime>(SelectedDate, selectedDate, SelectedDateChanged).ConfigureAwait(true);
-                        this.CurrentView = Enum.Parse<View>(persistProp["currentView"].ToString());
-                        await SfBaseUtils.UpdateProperty<View>(CurrentView, currentView, CurrentViewChanged).ConfigureAwait(true);
+                        // The backing fields take the stored values before the host hears of
+                        // them, so the host's answering render records no change.
+                        var oldDate = selectedDate;
+                        this.SelectedDate = selectedDate = Convert.ToDateTime(persistProp?["selectedDate"].ToString(), CultureInfo.InvariantCulture);
+                        await SfBaseUtils.UpdateProperty<DateTime>(SelectedDate, oldDate, SelectedDateChanged).ConfigureAwait(true);
+                        var oldView = currentView;
+                        this.CurrentView = currentView = Enum.Parse<View>(persistProp["currentView"].ToString());
+                        await SfBaseUtils.UpdateProperty<View>(CurrentView, oldView, CurrentViewChanged).ConfigureAwait(true);
                         if (persistProp["viewIndex"] != null)
                         {
                             var index = Convert.ToInt32(persistProp["viewIndex"].ToString(), CultureInfo.InvariantCulture);
