@@ -230,8 +230,8 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 {
                     case ElementType.DateHeader:
                         // In this untemplated branch the current-day check compares the cell date
-                        // with DateTime.Today.
-                        string isCurrentDay = Td.Date.Value.Date == DateTime.Today ? "e-current-day" : string.Empty;
+                        // with the date of the schedule's GetCurrentTime value.
+                        string isCurrentDay = Td.Date.Value.Date == Parent.GetCurrentTime(DateTime.Now).Date ? "e-current-day" : string.Empty;
                         __builder.OpenElement(7, "div");
                         __builder.AddAttribute(8, "class", "e-day-date-header " + isCurrentDay);
                         __builder.OpenElement(9, "div");
