@@ -189,7 +189,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             {
                 if (Parent.HideEmptyAgendaDays == false || (Parent.EventProcessed.Count > 0 && Parent.AgendaDaysCount > 0))
                 {
-                    if (Parent.ActiveViewOptions.AllowVirtualScrolling && Parent.ActiveViewOptions.Group.Resources == null && !Parent.UIStateValues.IsGroupAdaptive)
+                    if (Parent.ActiveViewOptions.AllowVirtualScrolling && (Parent.ActiveViewOptions.Group.Resources == null || Parent.ActiveViewOptions.Group.Resources.Length == 0) && !Parent.UIStateValues.IsGroupAdaptive)
                     {
                         var rowIndexDate = scrollDate;
                         for (int j = 0; j < colLevels[colLevels.Count - 1].Count; j++)
