@@ -706,7 +706,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
                             if (collection.Occurrence.Count > 0)
                             {
-                                string coccurrenceRule = this.Parent.GetValue(this.Parent.EventFields.RecurrenceRule, collection.Occurrence.FirstOrDefault()).ToString();
+                                string coccurrenceRule = this.Parent.GetValue(this.Parent.EventFields.RecurrenceRule, collection.Occurrence.FirstOrDefault())?.ToString();
                                 if (coccurrenceRule != null && coccurrenceRule.Contains("COUNT", StringComparison.Ordinal) && childEvent != null)
                                 {
                                     ScheduleUtils.SetValue(coccurrenceRule, this.Parent.EventFields.RecurrenceRule, childEvent);
