@@ -366,7 +366,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                             var query = this.GetQuery();
                             // Each record is converted back to stored time in place and queued as
                             // changed.
-                            foreach (var item in eventsData)
+                            foreach (var item in args.ChangedRecords)
                             {
                                 this.ProcessTimezone(item, true);
                                 this.UpdateRecurrenceDetails(item);
