@@ -453,8 +453,8 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 // alone.
                 if (acutalDataType != null && acutalDataType.GetType().GetProperty(eventFields.RecurrenceRule) != null)
                 {
-                    recurringFilter = new WhereFilter { Field = eventFields.RecurrenceRule, Operator = Operator.Equal.ToString().ToLower(CultureInfo.InvariantCulture), value = null }
-                    .And(new WhereFilter { Field = eventFields.RecurrenceRule, Operator = Operator.Equal.ToString().ToLower(CultureInfo.InvariantCulture), value = string.Empty });
+                    recurringFilter = new WhereFilter { Field = eventFields.RecurrenceRule, Operator = Operator.NotEqual.ToString().ToLower(CultureInfo.InvariantCulture), value = null }
+                    .And(new WhereFilter { Field = eventFields.RecurrenceRule, Operator = Operator.NotEqual.ToString().ToLower(CultureInfo.InvariantCulture), value = string.Empty });
                 }
 
                 WhereFilter filterQuery = recurringFilter != null ? filter.Or(recurringFilter) : filter;
@@ -1931,7 +1931,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             // kept item, and adds no "more" marker for the rest.
             bool appMaximumRows = Parent.EventSettings.EnableMaxHeight && !Parent.EventSettings.EnableIndicator;
             bool excludeBlockIcon = Parent.ActiveViewOptions?.HeaderRows != null && Parent.ActiveViewOptions.HeaderRows.Count > 0 &&
-                    !(Parent.ActiveViewOptions.HeaderRows.Last().Option == HeaderRowType.Hour && Parent.ActiveViewOptions.HeaderRows.Last().Option == HeaderRowType.Date);
+                    !(Parent.ActiveViewOptions.HeaderRows.Last().Option == HeaderRowType.Hour || Parent.ActiveViewOptions.HeaderRows.Last().Option == HeaderRowType.Date);
             foreach (AppointmentData<T> item in splittedEvents)
             {
                 // Items are placed by their start date. Those not starting on a rendered date, or

@@ -9,5 +9,6 @@ namespace Syncfusion.Blazor.Data
         GreaterThanOrEquals,
         LessThan,
         LessThanOrEquals,
+        NotEqual,
     }
 }
