@@ -249,7 +249,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                                 var selectedDate = this.Parent.SelectedDate;
                                 DateTime startTime = selectedDate.Date + new TimeSpan(
                                     DateTime.Now.Hour,
-                                    (int)(Math.Round(selectedDate.Minute / milliSeconds) * milliSeconds),
+                                    (int)(Math.Round(selectedDate.Minute / (milliSeconds / 60000)) * (milliSeconds / 60000)),
                                     0);
                                 data.StartTime = startTime;
                                 // With no active cell the new event spans exactly one slot, is not
