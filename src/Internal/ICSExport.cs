@@ -100,6 +100,12 @@ internal class ICSExport<TValue>
             string[] exDates = eventData.EXDATE.Split(",");
             for (int exDateIndex = 0; exDateIndex < exDates.Length; exDateIndex++)
             {
+                if (exDates[exDateIndex].Length == 8)
+                {
+                    builder = builder.AppendLine("EXDATE;VALUE=DATE:" + exDates[exDateIndex]);
+                    continue;
+                }
+
                 DateTime exceptionDateTime = Convert.ToDateTime(exDates[exDateIndex].Substring(0, 4) + "-" + exDates[exDateIndex].Substring(4, 2) + "-" + exDates[exDateIndex].Substring(6, 5) + ":" + exDates[exDateIndex].Substring(11, 2) + ":" + exDates[exDateIndex].Substring(13), CultureInfo.InvariantCulture);
                 builder = builder.AppendLine("EXDATE:" + ConvertToString(exceptionDateTime, false));
             }
@@ -107,22 +113,22 @@ internal class ICSExport<TValue>
 
         if (!string.IsNullOrEmpty(eventData.Summary))
         {
-            builder = builder.AppendLine("SUMMARY:" + eventData.Summary);
+            builder = builder.AppendLine("SUMMARY:" + EscapeText(eventData.Summary));
         }
 
         if (!string.IsNullOrEmpty(eventData.Description))
         {
-            builder = builder.AppendLine("DESCRIPTION:" + eventData.Description);
+            builder = builder.AppendLine("DESCRIPTION:" + EscapeText(eventData.Description));
         }
 
         if (!String.IsNullOrEmpty(eventData.Location))
         {
-            builder = builder.AppendLine("LOCATION:" + eventData.Location);
+            builder = builder.AppendLine("LOCATION:" + EscapeText(eventData.Location));
         }
 
         if (!string.IsNullOrEmpty(eventData.CustomField))
         {
-            char[] list = new char[] { ',', ' ' };
+            char[] list = new char[] { '\n' };
             string[] customFields = eventData.CustomField.Split(list);
             for (int customIndex = 0; customIndex < customFields.Length; customIndex++)
             {
@@ -175,6 +181,16 @@ internal class ICSExport<TValue>
         }
     }
 
+    private static string EscapeText(string value)
+    {
+        if (string.IsNullOrEmpty(value))
+        {
+            return value;
+        }
+
+        return value.Replace("\\", "\\\\").Replace(";", "\\;").Replace(",", "\\,").Replace("\r\n", "\\n").Replace("\n", "\\n").Replace("\r", "\\n");
+    }
+
     public string ICSFile(IEnumerable dataSource, EventFieldsMapping fields, string timezone)
     {
         List<ICalEvent> events = new List<ICalEvent>();
@@ -185,8 +201,17 @@ internal class ICSExport<TValue>
             foreach (var swaAppointment in dataSource)
             {
                 ICalEvent data = new ICalEvent();
-                DateTime.TryParse(GenerateKeyValue(fields.EndTime, swaAppointment).ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime utcEndTime);
-                DateTime.TryParse(GenerateKeyValue(fields.StartTime, swaAppointment).ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime utcStartTime);
+                object swaEndValue = GenerateKeyValue(fields.EndTime, swaAppointment);
+                object swaStartValue = GenerateKeyValue(fields.StartTime, swaAppointment);
+                if (!(swaEndValue is DateTime utcEndTime))
+                {
+                    DateTime.TryParse(swaEndValue.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out utcEndTime);
+                }
+
+                if (!(swaStartValue is DateTime utcStartTime))
+                {
+                    DateTime.TryParse(swaStartValue.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out utcStartTime);
+                }
                 var swaStartTimezone = GenerateKeyValue(fields.StartTimezone, swaAppointment);
                 var swaEndTimezone = GenerateKeyValue(fields.EndTimezone, swaAppointment);
                 var startTimezone = (swaStartTimezone as string);
@@ -241,17 +266,18 @@ internal class ICSExport<TValue>
                 foreach (PropertyInfo prop in props)
                 {
                     result.Add(prop.Name);
+                    result.Add(prop.GetValue(fields)?.ToString());
                 }
 
                 foreach (PropertyInfo property in customProps)
                 {
                     if (!result.Contains(property.Name))
                     {
-                        customList.Add(property.Name.ToUpper(CultureInfo.InvariantCulture) + ":" + customType.GetProperty(property.Name.ToString()).GetValue(swaAppointment, null)?.ToString());
+                        customList.Add(property.Name.ToUpper(CultureInfo.InvariantCulture) + ":" + EscapeText(customType.GetProperty(property.Name.ToString()).GetValue(swaAppointment, null)?.ToString()));
                     }
                 }
 
-                data.CustomField = string.Join(",", customList);
+                data.CustomField = string.Join("\n", customList);
                 events.Add(data);
             }
         }
@@ -261,7 +287,10 @@ internal class ICSExport<TValue>
             if (!string.IsNullOrEmpty(recurrenceValues[events[occurrenceIndex].UId]))
             {
                 string tempGuid = recurrenceValues[events[occurrenceIndex].UId];
-                events[occurrenceIndex].UId = guidValues[tempGuid];
+                if (guidValues.TryGetValue(tempGuid, out string parentUId))
+                {
+                    events[occurrenceIndex].UId = parentUId;
+                }
             }
         }
 
