@@ -60,25 +60,36 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         ical = ical.Remove(indexOfBegin, indexOfEnd - indexOfBegin + 10);
                     }
 
-                    List<string> exDates = [];
+                    Dictionary<string, List<string>> exDates = [];
                     var delimiter = icalCopy.Contains("\r\n", StringComparison.Ordinal) ? "\r\n" : "\n";
-                    this.appointmentList = icalCopy.Split(delimiter);
-                    for (int i = 0; i < this.appointmentList.Length; i++)
+                    foreach (string subEvent in icsSubEvents)
                     {
-                        if (this.appointmentList[i].Contains("RECURRENCE-ID", StringComparison.Ordinal) || this.appointmentList[i].Contains("EXDATE", StringComparison.Ordinal))
+                        this.appointmentList = subEvent.Split(delimiter);
+                        string exUid = this.GetAppointmentValue("UID", subEvent);
+                        if (!exDates.TryGetValue(exUid, out List<string>? uidExDates))
                         {
-                            string selectedValue = this.appointmentList[i].Contains("RECURRENCE-ID", StringComparison.Ordinal) && !icalCopy.Contains("EXDATE", StringComparison.Ordinal) ? "RECURRENCE-ID" : this.appointmentList[i].Contains("EXDATE", StringComparison.Ordinal) ? "EXDATE" : string.Empty;
-                            if (!string.IsNullOrEmpty(selectedValue))
+                            uidExDates = [];
+                            exDates[exUid] = uidExDates;
+                        }
+
+                        for (int i = 0; i < this.appointmentList.Length; i++)
+                        {
+                            if (this.appointmentList[i].Contains("RECURRENCE-ID", StringComparison.Ordinal) || this.appointmentList[i].Contains("EXDATE", StringComparison.Ordinal))
                             {
-                                string appList = this.appointmentList[i].Substring(this.appointmentList[i].ToString().IndexOf(':', StringComparison.Ordinal) + 1);
-                                var exdate = new DateTime(
-                                     int.Parse(appList.AsSpan(0, 4), NumberStyles.Integer, CultureInfo.InvariantCulture),
-                                     int.Parse(appList.AsSpan(4, 2), NumberStyles.Integer, CultureInfo.InvariantCulture),
-                                     int.Parse(appList.AsSpan(6, 2), NumberStyles.Integer, CultureInfo.InvariantCulture),
-                                     int.Parse(appList.AsSpan(9, 2), NumberStyles.Integer, CultureInfo.InvariantCulture),
-                                     int.Parse(appList.AsSpan(11, 2), NumberStyles.Integer, CultureInfo.InvariantCulture),
-                                     int.Parse(appList.AsSpan(13, 2), NumberStyles.Integer, CultureInfo.InvariantCulture)).ToUniversalTime();
-                                exDates.Add(exdate.Year.ToString(CultureInfo.InvariantCulture) + ICSImport<TValue>.GetProperValue(exdate.Month) + ICSImport<TValue>.GetProperValue(exdate.Day) + "T" + ICSImport<TValue>.GetProperValue(exdate.Hour) + ICSImport<TValue>.GetProperValue(exdate.Minute) + ICSImport<TValue>.GetProperValue(exdate.Second) + "Z");
+                                string selectedValue = this.appointmentList[i].Contains("RECURRENCE-ID", StringComparison.Ordinal) && !icalCopy.Contains("EXDATE", StringComparison.Ordinal) ? "RECURRENCE-ID" : this.appointmentList[i].Contains("EXDATE", StringComparison.Ordinal) ? "EXDATE" : string.Empty;
+                                if (!string.IsNullOrEmpty(selectedValue))
+                                {
+                                    string appList = this.appointmentList[i].Substring(this.appointmentList[i].ToString().IndexOf(':', StringComparison.Ordinal) + 1);
+                                    var exdate = new DateTime(
+                                         int.Parse(appList.AsSpan(0, 4), NumberStyles.Integer, CultureInfo.InvariantCulture),
+                                         int.Parse(appList.AsSpan(4, 2), NumberStyles.Integer, CultureInfo.InvariantCulture),
+                                         int.Parse(appList.AsSpan(6, 2), NumberStyles.Integer, CultureInfo.InvariantCulture),
+                                         appList.Length > 8 ? int.Parse(appList.AsSpan(9, 2), NumberStyles.Integer, CultureInfo.InvariantCulture) : 0,
+                                         appList.Length > 8 ? int.Parse(appList.AsSpan(11, 2), NumberStyles.Integer, CultureInfo.InvariantCulture) : 0,
+                                         appList.Length > 8 ? int.Parse(appList.AsSpan(13, 2), NumberStyles.Integer, CultureInfo.InvariantCulture) : 0,
+                                         appList.Length <= 8 || appList.EndsWith('Z') ? DateTimeKind.Utc : DateTimeKind.Local).ToUniversalTime();
+                                    uidExDates.Add(exdate.Year.ToString(CultureInfo.InvariantCulture) + ICSImport<TValue>.GetProperValue(exdate.Month) + ICSImport<TValue>.GetProperValue(exdate.Day) + "T" + ICSImport<TValue>.GetProperValue(exdate.Hour) + ICSImport<TValue>.GetProperValue(exdate.Minute) + ICSImport<TValue>.GetProperValue(exdate.Second) + "Z");
+                                }
                             }
                         }
                     }
@@ -117,8 +128,9 @@ namespace Syncfusion.Blazor.Schedule.Internal
                             string startDate = this.GetAppointmentValue("DTSTART", icsEvent);
                             eventType.GetProperty(eventFields.IsAllDay)?.SetValue(eventData, IsAllDay(startDate));
                             eventType.GetProperty(eventFields.StartTime)?.SetValue(eventData, GetDateFromString(startDate));
-                            eventType.GetProperty(eventFields.EndTime)?.SetValue(eventData, GetDateFromString(this.GetAppointmentValue("DTEND", icsEvent)));
-                            eventType.GetProperty(eventFields.RecurrenceException)?.SetValue(eventData, string.Join(",", exDates));
+                            string endDate = this.GetAppointmentValue("DTEND", icsEvent);
+                            eventType.GetProperty(eventFields.EndTime)?.SetValue(eventData, !string.IsNullOrEmpty(endDate) ? GetDateFromString(endDate) : IsAllDay(startDate) ? GetDateFromString(startDate).AddDays(1) : GetDateFromString(startDate));
+                            eventType.GetProperty(eventFields.RecurrenceException)?.SetValue(eventData, string.Join(",", exDates.TryGetValue(appUid, out List<string>? eventExDates) ? eventExDates : new List<string>()));
                             if (!icsEvent.Contains("RECURRENCE-ID", StringComparison.Ordinal))
                             {
                                 events.Add(appUid);
@@ -233,7 +245,10 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     this.appointmentList = appointmentString[i].Split(delimiterapp);
                     string recurId = this.GetAppointmentValue("UID", appointmentString[i]);
                     int indx = uid.IndexOf(recurId);
-                    ScheduleUtils.SetValue(this.parent.GetValue(this.parent.EventFields.Id, appData[indx]), this.parent.EventFields.RecurrenceID, appData[i]);
+                    if (indx >= 0)
+                    {
+                        ScheduleUtils.SetValue(this.parent.GetValue(this.parent.EventFields.Id, appData[indx]), this.parent.EventFields.RecurrenceID, appData[i]);
+                    }
                 }
             }
         }
