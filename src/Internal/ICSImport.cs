@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace Syncfusion.Blazor.Schedule.Internal
 {
@@ -64,6 +65,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     }
 
                     List<string> modifiedRecurrenceID = new List<string>();
+                    List<string> modifiedRecurrenceUid = new List<string>();
                     appointmentList = ics.Split(ics.Contains("\r\n", StringComparison.Ordinal) ? "\r\n" : "\n", StringSplitOptions.None);
                     var index = -1;
                     foreach (var appointment in appointmentList)
@@ -75,8 +77,10 @@ namespace Syncfusion.Blazor.Schedule.Internal
                             if (!string.IsNullOrEmpty(dateTime))
                             {
                                 string timeValue = appointmentList[index].Substring(appointmentList[index].ToString().IndexOf(':', StringComparison.Ordinal) + 1);
-                                var day = new DateTime(int.Parse(timeValue.AsSpan().Slice(0, 4), NumberStyles.Integer, CultureInfo.InvariantCulture), int.Parse(timeValue.AsSpan().Slice(4, 2), NumberStyles.Integer, CultureInfo.InvariantCulture), int.Parse(timeValue.AsSpan().Slice(6, 2), NumberStyles.Integer, CultureInfo.InvariantCulture), int.Parse(timeValue.AsSpan().Slice(9, 2), NumberStyles.Integer, CultureInfo.InvariantCulture), int.Parse(timeValue.AsSpan().Slice(11, 2), NumberStyles.Integer, CultureInfo.InvariantCulture), int.Parse(timeValue.AsSpan().Slice(13, 2), NumberStyles.Integer, CultureInfo.InvariantCulture)).ToUniversalTime();
+                                bool hasTime = timeValue.Length >= 15;
+                                var day = new DateTime(int.Parse(timeValue.AsSpan().Slice(0, 4), NumberStyles.Integer, CultureInfo.InvariantCulture), int.Parse(timeValue.AsSpan().Slice(4, 2), NumberStyles.Integer, CultureInfo.InvariantCulture), int.Parse(timeValue.AsSpan().Slice(6, 2), NumberStyles.Integer, CultureInfo.InvariantCulture), hasTime ? int.Parse(timeValue.AsSpan().Slice(9, 2), NumberStyles.Integer, CultureInfo.InvariantCulture) : 0, hasTime ? int.Parse(timeValue.AsSpan().Slice(11, 2), NumberStyles.Integer, CultureInfo.InvariantCulture) : 0, hasTime ? int.Parse(timeValue.AsSpan().Slice(13, 2), NumberStyles.Integer, CultureInfo.InvariantCulture) : 0, !hasTime || timeValue.EndsWith('Z') ? DateTimeKind.Utc : DateTimeKind.Local).ToUniversalTime();
                                 modifiedRecurrenceID.Add(day.Year.ToString(CultureInfo.InvariantCulture) + ICSImport<TValue>.GetProperValue(day.Month).ToString() + ICSImport<TValue>.GetProperValue(day.Day).ToString() + "T" + ICSImport<TValue>.GetProperValue(day.Hour).ToString() + ICSImport<TValue>.GetProperValue(day.Minute).ToString() + ICSImport<TValue>.GetProperValue(day.Second).ToString() + "Z");
+                                modifiedRecurrenceUid.Add(GetEventUid(appointmentList, index));
                             }
                         }
                     }
@@ -107,15 +111,16 @@ namespace Syncfusion.Blazor.Schedule.Internal
                                 modelClassType.GetProperty(eventFields.Id)?.SetValue(appointmentData, (long)maxId + count);
                             }
 
-                            modelClassType.GetProperty(eventFields.Location)?.SetValue(appointmentData, this.GetAppointmentValue("LOCATION", calContent));
-                            modelClassType.GetProperty(eventFields.Subject)?.SetValue(appointmentData, this.GetAppointmentValue("SUMMARY", calContent));
-                            modelClassType.GetProperty(eventFields.Description)?.SetValue(appointmentData, this.GetAppointmentValue("DESCRIPTION", calContent));
+                            modelClassType.GetProperty(eventFields.Location)?.SetValue(appointmentData, UnescapeText(this.GetAppointmentValue("LOCATION", calContent)));
+                            modelClassType.GetProperty(eventFields.Subject)?.SetValue(appointmentData, UnescapeText(this.GetAppointmentValue("SUMMARY", calContent)));
+                            modelClassType.GetProperty(eventFields.Description)?.SetValue(appointmentData, UnescapeText(this.GetAppointmentValue("DESCRIPTION", calContent)));
                             modelClassType.GetProperty(eventFields.RecurrenceRule)?.SetValue(appointmentData, this.GetAppointmentValue("RRULE", calContent));
                             string time = this.GetAppointmentValue("DTSTART", calContent);
                             modelClassType.GetProperty(eventFields.IsAllDay)?.SetValue(appointmentData, IsAllDay(time));
                             modelClassType.GetProperty(eventFields.StartTime)?.SetValue(appointmentData, GetDateFromString(time));
-                            modelClassType.GetProperty(eventFields.EndTime)?.SetValue(appointmentData, GetDateFromString(this.GetAppointmentValue("DTEND", calContent)));
-                            modelClassType.GetProperty(eventFields.RecurrenceException)?.SetValue(appointmentData, string.Join(",", modifiedRecurrenceID));
+                            string endTime = this.GetAppointmentValue("DTEND", calContent);
+                            modelClassType.GetProperty(eventFields.EndTime)?.SetValue(appointmentData, !string.IsNullOrEmpty(endTime) ? GetDateFromString(endTime) : IsAllDay(time) ? GetDateFromString(time).AddDays(1) : GetDateFromString(time));
+                            modelClassType.GetProperty(eventFields.RecurrenceException)?.SetValue(appointmentData, string.Join(",", modifiedRecurrenceID.Where((value, position) => modifiedRecurrenceUid[position] == uniqueId)));
                             if (!calContent.Contains("RECURRENCE-ID", StringComparison.Ordinal))
                             {
                                 masterEvent.Add(uniqueId);
@@ -132,7 +137,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                                     if (appointmentList[i].Contains(':', StringComparison.Ordinal))
                                     {
                                         string key = appointmentList[i].Substring(0, appointmentList[i].IndexOf(':', StringComparison.Ordinal));
-                                        string value = appointmentList[i].Substring(appointmentList[i].IndexOf(':', StringComparison.Ordinal) + 1);
+                                        string value = UnescapeText(appointmentList[i].Substring(appointmentList[i].IndexOf(':', StringComparison.Ordinal) + 1));
                                         if (customFields.TryGetValue(key, out string customPropertyValue))
                                         {
                                             key = customPropertyValue;
@@ -141,7 +146,8 @@ namespace Syncfusion.Blazor.Schedule.Internal
                                         PropertyInfo property = modelClassType.GetProperty(key);
                                         if (property != null && property.CanWrite && key != eventFields.Id)
                                         {
-                                            property.SetValue(appointmentData, Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
+                                            Type propertyType = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                                            property.SetValue(appointmentData, value.Length == 0 && propertyType != property.PropertyType ? null : propertyType.IsEnum ? Enum.Parse(propertyType, value, true) : Convert.ChangeType(value, propertyType, CultureInfo.InvariantCulture));
                                         }
                                     }
                                 }
@@ -157,6 +163,47 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
             this.ProcessOccurrence(data, masterEvent, appointmentString);
             return data;
+        }
+
+        /// <summary>
+        /// Reads a text value as the calendar file escapes it: "\\", "\;", "\," and "\n" give back
+        /// the backslash, semicolon, comma and line break.
+        /// </summary>
+        /// <param name="value">The escaped text.</param>
+        /// <returns>Returns the plain text</returns>
+        private static string UnescapeText(string value)
+        {
+            return value == null ? null : Regex.Replace(value, @"\\([\\;,nN])", match => match.Groups[1].Value is "n" or "N" ? "\n" : match.Groups[1].Value);
+        }
+
+        /// <summary>
+        /// Gets the UID of the event that contains the given line.
+        /// </summary>
+        /// <param name="lines">The calendar lines.</param>
+        /// <param name="index">The index of a line inside the event.</param>
+        /// <returns>Returns the UID value</returns>
+        private static string GetEventUid(string[] lines, int index)
+        {
+            int start = index;
+            while (start > 0 && !lines[start].Contains("BEGIN:VEVENT", StringComparison.Ordinal))
+            {
+                start--;
+            }
+
+            for (int i = start; i < lines.Length; i++)
+            {
+                if (lines[i].Contains("UID", StringComparison.Ordinal))
+                {
+                    return lines[i].Substring(lines[i].IndexOf(':', StringComparison.Ordinal) + 1);
+                }
+
+                if (lines[i].Contains("END:VEVENT", StringComparison.Ordinal))
+                {
+                    break;
+                }
+            }
+
+            return string.Empty;
         }
 
         /// <summary>
