@@ -107,8 +107,13 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     {
                         // Rebuilds each compact "yyyyMMddTHHmmss" stamp into "yyyy-MM-ddTHH:mm:ss"
                         // so Convert.ToDateTime can parse it. Example: "20240105T093000" becomes
-                        // "2024-01-05T09:30:00". An item shorter than 13 characters makes
-                        // Substring throw, so the whole export fails.
+                        // "2024-01-05T09:30:00". A date-only item is written with VALUE=DATE.
+                        if (item.Length == 8)
+                        {
+                            vEToReturn = vEToReturn.AppendLine("EXDATE;VALUE=DATE:" + item);
+                            continue;
+                        }
+
                         DateTime dt = Convert.ToDateTime(item.Substring(0, 4) + "-" + item.Substring(4, 2) + "-" + item.Substring(6, 5) + ":" + item.Substring(11, 2) + ":" + item.Substring(13));
                         vEToReturn = vEToReturn.AppendLine("EXDATE:" + InternetCalendaring.ConvertToString(dt, false));
                     }
@@ -131,9 +136,9 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
                 if (!string.IsNullOrEmpty(veEvent.CustomField))
                 {
-                    // Splitting on spaces as well as commas means a custom line that contains a
-                    // space is broken into several lines, each written raw as its own line.
-                    char[] delimiters = new char[] { ',', ' ' };
+                    // Splitting on commas gives one custom line per item, each written raw as its
+                    // own line.
+                    char[] delimiters = new char[] { ',' };
                     string[] list1 = veEvent.CustomField.Split(delimiters);
                     foreach (string item in list1)
                     {
