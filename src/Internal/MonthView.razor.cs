@@ -384,7 +384,10 @@ namespace Syncfusion.Blazor.Schedule.Internal
             {
                 await InvokeAsync(StateHasChanged);
                 await Task.Yield();
-                await MonthEventTableRef?.CallStateHasChanged(result != null);
+                if (MonthEventTableRef != null)
+                {
+                    await MonthEventTableRef.CallStateHasChanged(result != null);
+                }
             }
         }
 
@@ -958,7 +961,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             }
 
             contentSlots = await GetContentSlots();
-            if (activeViewOptions.EnableVirtualMask)
+            if (activeViewOptions.EnableVirtualMask && !classNames.Split(' ').Contains("e-virtual-mask"))
             {
                 classNames += " e-virtual-mask";
             }
