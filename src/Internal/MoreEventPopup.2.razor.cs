@@ -190,7 +190,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 View view = View.Day;
                 if (this.Parent.CurrentView.ToString().IndexOf("Timeline") != -1)
                 {
-                    view = (this.Parent.CurrentView == View.TimelineMonth || this.Parent.CurrentView == View.TimelineYear) ? View.TimelineWeek : View.Week;
+                    view = (this.Parent.CurrentView == View.TimelineMonth || this.Parent.CurrentView == View.TimelineYear) ? View.TimelineWeek : View.TimelineDay;
                 }
                 await this.Parent.OnViewNavigate(currentDate, view);
             }
