@@ -158,7 +158,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         break;
                     case "YEARLY":
                         duration = this.specificStartDateTime.Value.Year - recurrenceStartDate.Year;
-                        this.addDate = this.addDate.AddYears(duration % this.interval);
+                        this.addDate = this.addDate.AddYears((this.interval - (duration % this.interval)) % this.interval);
                         this.addDate = new DateTime(this.addDate.Year, 1, 1, this.addDate.Hour, this.addDate.Minute, this.addDate.Second);
                         break;
                 }
@@ -942,7 +942,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             System.Globalization.Calendar calendar = CultureInfo.CurrentCulture.Calendar;
             foreach (int day in yearDayList)
             {
-                if (this.processCount >= this.recCount)
+                if (this.processCount >= this.recCount && this.recCount > 0)
                 {
                     break;
                 }
