@@ -246,6 +246,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 if(!string.IsNullOrEmpty(this.RecurrenceValue))
                 {
                     ScheduleUtils.SetValue(string.Empty, this.parent.EventFields.RecurrenceRule, this.parent.EditorWindowRef.AppointmentContext.Model);
+                    this.RecurrenceValue = string.Empty;
                 }
                 this.StateHasChanged();
             }
