@@ -104,7 +104,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             if (this.parent.ResourceCollection.Count > 1 && (this.parent.CurrentView.ToString().IndexOf("Timeline") == -1 || (this.parent.CurrentView == View.TimelineYear && this.parent.ActiveViewOptions.Orientation == Orientation.Horizontal)))
             {
                 string rowIndex = await this.parent.InvokeMethod<string>("sfBlazor.Schedule.getRowIndex", true, this.parent.dataId, (int)args.Left.Value, (int)args.Top.Value);
-                cellData = !string.IsNullOrEmpty(rowIndex) ? this.parent.ActiveView.colLevels[int.Parse(rowIndex)][int.Parse(index)] : null;
+                cellData = !string.IsNullOrEmpty(rowIndex) && !string.IsNullOrEmpty(index) ? this.parent.ActiveView.colLevels[int.Parse(rowIndex)][int.Parse(index)] : null;
             }
             else
             {
