@@ -272,7 +272,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             OnCreate();
             // A single-select value is cast to ResValue up front. Multi-select values are left for
             // OnComplete to convert.
-            if (!currentResource.AllowMultiple)
+            if (!currentResource.AllowMultiple && parent.ResourceCollection[ResourceIndex].ResourceValue != null)
             {
                 parent.ResourceCollection[ResourceIndex].ResourceValue = resourceValue = (ResValue)parent.ResourceCollection[ResourceIndex].ResourceValue;
             }
