@@ -66,7 +66,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 switch (Td.Type)
                 {
                     case ElementType.DateHeader:
-                        string currentDayClass = Td.Date.Value.Date == DateTime.Today ? "e-current-day" : string.Empty;
+                        string currentDayClass = Td.Date.Value.Date == Parent.GetCurrentTime(DateTime.Now).Date ? "e-current-day" : string.Empty;
                         __builder.OpenElement(7, "div");
                         __builder.AddAttribute(8, "class", "e-day-date-header " + currentDayClass);
                         __builder.OpenElement(9, "div");
@@ -117,7 +117,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
                 if (Td.ClassName != null)
                 {
-                    classes = Td.ClassName;
+                    classes = new List<string>(Td.ClassName);
                 }
 
                 template = Td.Template;
