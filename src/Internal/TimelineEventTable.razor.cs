@@ -338,9 +338,9 @@ namespace Syncfusion.Blazor.Schedule.Internal
                                         // below matches on to find this indicator later.
                                         appointment.Index = startMappedIndex;
                                         appointment.StartTime = this.dates[startMappedIndex];
-                                        // Casting to int truncates fractional intervals, so a
-                                        // 7.5-minute slot gives a 7-minute indicator.
-                                        appointment.EndTime = this.dates[startMappedIndex].AddMinutes((int)this.interval);
+                                        // The full fractional interval is kept, so a 7.5-minute
+                                        // slot gives a 7.5-minute indicator.
+                                        appointment.EndTime = this.dates[startMappedIndex].AddMinutes(this.interval);
                                         appointment.Count = 1;
                                         appointment.GroupIndex = appData.GroupIndex;
                                         appointment.IsMoreIndicator = true;
