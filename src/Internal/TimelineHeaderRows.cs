@@ -95,9 +95,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             for (int i = 0; i < dates.Count; i++)
             {
                 DateTime date1 = new DateTime(1970, 1, 1);
-                TimeSpan serverTimeOffset = TimeZoneInfo.Local.GetUtcOffset(dates[i]);
-                TimeSpan clientTimeOffset = TimeZoneInfo.Local.GetUtcOffset(date1);
-                int date = (int)Math.Ceiling(((((dates[i] - date1).TotalMilliseconds - ((int)(serverTimeOffset - clientTimeOffset).TotalMinutes * 60 * 1000)) / 8.64E7) + ((int)date1.DayOfWeek + 1)) / 7);
+                int date = (int)Math.Ceiling((((dates[i] - date1).TotalMilliseconds / 8.64E7) + ((int)date1.DayOfWeek + 1)) / 7);
                 if (firstDayOfWeek != null && firstDayOfWeek > (int)dates[i].DayOfWeek)
                 {
                     date--;
