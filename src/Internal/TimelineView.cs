@@ -297,7 +297,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             {
                 contentSlots = await GenerateContentSlots();
                 Parent!.IsResourceScroll = false;
-                if (ActiveViewOptions!.EnableVirtualMask)
+                if (ActiveViewOptions!.EnableVirtualMask && !classNames.Split(' ').Contains("e-virtual-mask"))
                 {
                     classNames += " e-virtual-mask";
                 }
