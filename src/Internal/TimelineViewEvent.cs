@@ -122,7 +122,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
         /// <summary>
         /// Set from the EventRendered result. When it is true, BuildRenderTree emits nothing for
-        /// this tile. It is reassigned only when that callback actually runs.
+        /// this tile. It is cleared for each new Data and set again only when that callback runs.
         /// </summary>
         private bool isEventArgsCancel { get; set; }
 
@@ -174,6 +174,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             if (this.Data != null && (this.Data != this.data))
             {
                 this.data = this.Data;
+                this.isEventArgsCancel = false;
                 // A group index is emitted only when the active view groups by at least one
                 // resource. Otherwise it stays null, and Blazor omits attributes whose value is
                 // null, as it also does for data-end in the month view.
