@@ -853,7 +853,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         events.Add(splittedEvent);
                     }
                     startDate = startDate.AddMonths(1);
-                } while (startDate.Month <= endTime.AddTicks(-1).Month && startDate.Year <= endTime.Year);
+                } while (startDate <= ScheduleUtils.FirstDateOfMonth(endTime.AddTicks(-1).Date));
                 // Restores the outer edges: the first piece is where the event begins and the last
                 // is where it ends, so neither continues beyond them.
                 events[0].IsTopSpan = false;
@@ -949,7 +949,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// </summary>
         private void UpdateEventData(List<AppointmentData<TValue>> data, AppointmentData<TValue> eventData, DateTime startTime, DateTime endTime)
         {
-            if (startTime < Parent.MinDate && startTime > Parent.MaxDate)
+            if (startTime.Date > Parent.MaxDate.Date || endTime <= Parent.MinDate)
             {
                 return;
             }
@@ -1153,7 +1153,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         {
                             // Plain horizontal grid: each row is a month, so group 0's pieces are
                             // filtered to the span from that month's first day to its last tick.
-                            currentGroupIndex = 0;
+                            currentGroupIndex = isResourceEnabled && Parent.UIStateValues.IsGroupAdaptive ? Parent.UIStateValues.GroupIndex : 0;
                             DateTime date = GenerateCustomMonth(groupIndex);
                             DateTime startDate = LastDateOfMonth(date);
                             DateTime endDate = (startDate.AddDays(1)).AddTicks(-1);
