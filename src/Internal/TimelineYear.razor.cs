@@ -924,7 +924,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     }
                 }
 
-                int spanEventCount = endTime.AddTicks(-1).Month - startTime.Month + Parent.ActiveViewOptions.MonthsCount * (endTime.AddTicks(-1).Year - startTime.Year) + 1;
+                int spanEventCount = endTime.AddTicks(-1).Month - startTime.Month + 12 * (endTime.AddTicks(-1).Year - startTime.Year) + 1;
                 if (!this.IsMinMaxMonth(startTime) && eventData != null)
                 {
                     eventData.StartTime = eventStart;
@@ -954,10 +954,13 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
                     start = start.AddMonths(1);
                 }
-                while (start.Month <= eventEnd.AddTicks(-1).Month && start.Year <= eventEnd.Year);
+                while (start <= eventEnd.AddTicks(-1));
 
-                splittedEvents[0].IsTopSpan = false;
-                splittedEvents[^1].IsBottomSpan = false;
+                if (splittedEvents.Count > 0)
+                {
+                    splittedEvents[0].IsTopSpan = false;
+                    splittedEvents[^1].IsBottomSpan = false;
+                }
             }
             else if (!this.IsMinMaxMonth(eventStart))
             {
@@ -1038,7 +1041,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
         /// </summary>
         private void UpdateEventData(List<AppointmentData<TValue>> data, AppointmentData<TValue> eventData, DateTime startTime, DateTime endTime)
         {
-            if (startTime >= Parent.MinDate || startTime <= Parent.MaxDate)
+            if (startTime.Date <= Parent.MaxDate && endTime > Parent.MinDate)
             {
                 if (!Parent.EventBase.IsValidDate(startTime))
                 {
