@@ -56,8 +56,8 @@ namespace Syncfusion.Blazor.Schedule.Internal
         private DateTime startDate;
         private DateTime endDate;
         /// <summary>
-        /// Set only when the EventRendered handler runs; while true, BuildRenderTree renders
-        /// nothing at all.
+        /// Cleared for each new Data and set by the EventRendered handler; while true,
+        /// BuildRenderTree renders nothing at all.
         /// </summary>
         private bool isEventArgsCancel;
 
@@ -162,6 +162,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             if (Data != null && Data != data)
             {
                 data = Data;
+                isEventArgsCancel = false;
                 string groupIndex = null;
                 startDate = Data.StartTime.Date;
                 // For a start of 14 March 10:30, startDate is 14 March 00:00 and endDate is 15
