@@ -282,7 +282,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
         private void SetMinimumEventDuration(AppointmentData<TValue> data)
         {
-            DateTime startTime = !data.IsTopSpan ? data.StartTime : data.EndTime.Date.Add(this.Parent.EventBase.ScheduleStart);
+            DateTime startTime = !data.IsTopSpan ? data.StartTime : data.StartTime.Date.Add(this.Parent.EventBase.ScheduleStart);
             DateTime endTime = !data.IsBottomSpan ? data.EndTime : startTime.Date.Add(this.Parent.EventBase.ScheduleEnd).AddMinutes(this.Parent.EventBase.Minute);
             if ((endTime - startTime).TotalMinutes < this.Parent.EventSettings.MinimumEventDuration)
             {
