@@ -121,6 +121,7 @@ namespace Syncfusion.Blazor.Schedule
             base.Dispose(disposing);
             if (disposing)
             {
+                Parent?.HeaderRows?.Remove(this);
                 Parent = null;
                 BaseParent = null;
                 ChildContent = null;
