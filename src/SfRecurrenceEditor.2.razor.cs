@@ -563,17 +563,21 @@ namespace Syncfusion.Blazor.Schedule
                 this.endCount = int.Parse(recurrence.count, CultureInfo.InvariantCulture);
                 this.endValue = COUNT.ToUpperInvariant();
                 this.isCount = true;
+                this.isUntil = false;
             }
             else if (!string.IsNullOrEmpty(recurrence.until) || !string.IsNullOrEmpty(recurrence.untilValue))
             {
                 this.endValue = UNTIL.ToUpperInvariant();
-                this.endDate = DateTime.ParseExact(recurrence.untilValue, "yyyyMMddTHHmmssZ", CultureInfo.CurrentCulture);
+                this.endDate = DateTime.ParseExact(recurrence.untilValue, "yyyyMMddTHHmmssZ", CultureInfo.InvariantCulture);
                 this.endDate = this.endDate.ToUniversalTime().Date;
                 this.isUntil = true;
+                this.isCount = false;
             }
             else
             {
                 this.endValue = NEVER.ToUpperInvariant();
+                this.isUntil = false;
+                this.isCount = false;
             }
             if (!string.IsNullOrEmpty(recurrence.bySetPos) || !string.IsNullOrEmpty(recurrence.bySetPosCount))
             {
@@ -618,9 +622,9 @@ namespace Syncfusion.Blazor.Schedule
             {
                 // include recurrence in Until format
                 this.isCount = false;
-                if (this.endDate < this.MinDate || this.endDate < this.startDate) 
+                if (this.endDate < this.MinDate || this.endDate < this.StartDate) 
                 { 
-                    this.endDate = this.startDate < this.MinDate ? this.MinDate : this.startDate; 
+                    this.endDate = this.StartDate < this.MinDate ? this.MinDate : this.StartDate; 
                 }
                 else if (this.endDate > this.MaxDate) 
                 { 
