@@ -403,6 +403,11 @@ namespace Syncfusion.Blazor.Schedule
         private string value;
 
         /// <summary>
+        /// The last rule the host passed in Value, so only a new one from the host is parsed again.
+        /// </summary>
+        private string valueParameter;
+
+        /// <summary>
         /// Specifies the selected repeat type.
         /// </summary>
         private RepeatType selectedType;
@@ -773,6 +778,8 @@ namespace Syncfusion.Blazor.Schedule
                     }
                 }
             }
+
+            valueParameter = Value;
         }
 
         /// <summary>
@@ -793,6 +800,8 @@ namespace Syncfusion.Blazor.Schedule
             // UpdateProperty, which keeps them equal for the next comparison and reports the value
             // through ValueChanged.
             NotifyPropertyChanges(nameof(Value), Value, value);
+            bool isNewRule = Value != value && Value != valueParameter;
+            valueParameter = Value;
             Value = value = await SfBaseUtils.UpdateProperty(Value, value, ValueChanged).ConfigureAwait(true);
             // The block below runs only when one of the calls above recorded a change.
             if (PropertyChanges.Count > 0)
@@ -844,6 +853,11 @@ namespace Syncfusion.Blazor.Schedule
                     // Only the frequency string is updated here; the is* flags are recomputed by
                     // OnFrequencyValueChange, which runs on a frequency pick or a rule parse.
                     frequencyValue = SelectedType.ToString();
+                }
+
+                if (isNewRule)
+                {
+                    SetRecurrenceRule(Value, StartDate);
                 }
             }
         }
@@ -910,7 +924,7 @@ namespace Syncfusion.Blazor.Schedule
             // becomes -1. Example with FirstDayOfWeek 0 and a month starting on a Tuesday: day 17
             // is a Thursday in row 2, so the position is 3, matching Thursdays 3, 10 and 17; day
             // 13 is a Sunday in row 2, before Tuesday, so it stays 2, matching Sundays 6 and 13.
-            if (StartDate.DayOfWeek >= monthFirstDate.DayOfWeek)
+            if (((int)StartDate.DayOfWeek - FirstDayOfWeek + 7) % 7 >= ((int)monthFirstDate.DayOfWeek - FirstDayOfWeek + 7) % 7)
             {
                 weekNumber += 1;
                 monthPositionValue = weekNumber - monthFirstWeek >= 5 ? -1 : weekNumber - monthFirstWeek;
@@ -1268,7 +1282,7 @@ namespace Syncfusion.Blazor.Schedule
                 endValue = UNTIL.ToUpperInvariant();
                 // Read with the same pattern that GetRecurrenceRule writes, then converted with
                 // ToUniversalTime and cut to its date part for the date picker.
-                endDate = DateTime.ParseExact(recurrence.untilValue, "yyyyMMddTHHmmssZ", CultureInfo.CurrentCulture);
+                endDate = DateTime.ParseExact(recurrence.untilValue, "yyyyMMddTHHmmssZ", CultureInfo.InvariantCulture);
                 endDate = endDate.ToUniversalTime().Date;
                 isUntil = true;
             }
