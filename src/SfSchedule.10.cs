@@ -605,7 +605,7 @@ namespace Syncfusion.Blazor.Schedule
                         }
                         else
                         {
-                            object resourceData = objectCollection.FirstOrDefault(x => id.Equals(GetObject(ResourceBase.ResourceCollection[colorIndex].IdField, x)));
+                            object resourceData = objectCollection.FirstOrDefault(x => id != null && id.Equals(GetObject(ResourceBase.ResourceCollection[colorIndex].IdField, x)));
                             if (resourceData != null)
                             {
                                 colorCode = GetObject(ResourceBase.ResourceCollection[colorIndex].ColorField, resourceData)?.ToString();
