@@ -274,7 +274,7 @@ namespace Syncfusion.Blazor.Schedule
             var toExpand = resource.Resource.IsExpand;
             if (toExpand)
             {
-                var parentData = ActiveViewOptions.Group.Resources?.Length > 0 ? 
+                var parentData = ActiveViewOptions.Group.Resources?.Length > 0 && groupIndex.Value > 0 ? 
                     this.ResourceBase.ResourceCollection[groupIndex.Value - 1].DataSource :
                     this.ResourceBase.ResourceCollection[groupIndex.Value].DataSource;
                 var resCollection = ResourceCollection[groupIndex.Value];
@@ -332,7 +332,7 @@ namespace Syncfusion.Blazor.Schedule
                 DateTime nextdate;
                 if (type == "Next")
                 {
-                    nextdate = ActiveView.RenderDates.FirstOrDefault().AddDays(1);
+                    nextdate = ActiveView.RenderDates.LastOrDefault().AddDays(1);
                     while (!ScheduleUtils.IsWorkDay(nextdate, this.ActiveViewOptions.WorkDays))
                     {
                         nextdate = nextdate.AddDays(1);
