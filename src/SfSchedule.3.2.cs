@@ -165,7 +165,7 @@ namespace Syncfusion.Blazor.Schedule
             cellDetails.StartTime = DateTime.SpecifyKind(cellDetails.StartTime, DateTimeKind.Local);
             cellDetails.EndTime = DateTime.SpecifyKind(cellDetails.EndTime, DateTimeKind.Local);
 
-            ResourceDetails<TValue> resource = cellDetails.GroupIndex == 0 ? null : GetResourceByIndex(cellDetails.GroupIndex);
+            ResourceDetails<TValue> resource = ActiveViewOptions?.Group?.Resources?.Length > 0 && ResourceBase?.LastResourceLevel?.Count > 0 ? GetResourceByIndex(cellDetails.GroupIndex) : null;
 
             List<TValue> editData = pasteEventArgs.Data.Select(item =>
             {
@@ -359,7 +359,12 @@ namespace Syncfusion.Blazor.Schedule
             {
                 return;
             }
-            QuickPopupRef.AppointmentData = EventProcessed.FirstOrDefault(x => x.UniqueId.Equals(eventGuid));
+            AppointmentData<TValue> tapHoldAppointment = EventProcessed.FirstOrDefault(x => x.UniqueId.Equals(eventGuid));
+            if (tapHoldAppointment == null)
+            {
+                return;
+            }
+            QuickPopupRef.AppointmentData = tapHoldAppointment;
             ActiveEventData.Event = QuickPopupRef.AppointmentData.ActualAppointment;
             QuickPopupRef.ActiveAppGuids = new List<Guid> { eventGuid };
             CurrentAction = CurrentAction.Save;
@@ -461,6 +466,10 @@ namespace Syncfusion.Blazor.Schedule
                     foreach (Guid appGuid in eventGuids)
                     {
                         AppointmentData<TValue> appointmentData = EventProcessed.FirstOrDefault(x => x.UniqueId.Equals(appGuid));
+                        if (appointmentData == null)
+                        {
+                            continue;
+                        }
                         eventsData.Add(appointmentData);
                         dragArgs.SelectedData.Add(ScheduleUtils.CloneData(appointmentData.ActualAppointment));
                     }
