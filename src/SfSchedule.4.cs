@@ -763,7 +763,10 @@ namespace Syncfusion.Blazor.Schedule
         /// </summary>
         public async void CloseTooltipAsync()
         {
-            await this.EventTooltipRef?.Close();
+            if (this.EventTooltipRef != null)
+            {
+                await this.EventTooltipRef.Close();
+            }
         }
 
         /// <summary>
