@@ -215,7 +215,10 @@ namespace Syncfusion.Blazor.Schedule
         /// <summary>The method used to close the tooltip of the <see cref="SfSchedule{TValue}"/>.</summary>
         public async void CloseTooltipAsync()
         {
-            await EventTooltipRef?.Close();
+            if (EventTooltipRef != null)
+            {
+                await EventTooltipRef.Close();
+            }
         }
 
         /// <summary>This method used to collapse the specific <see cref="Resource"/>.</summary>
@@ -627,7 +630,7 @@ namespace Syncfusion.Blazor.Schedule
                     }
                     else
                     {
-                        index = lastResource.FirstOrDefault(r => Equals(GetObject(r.Resource.IdField, r.ResourceData), resourceId)).GroupIndex;
+                        index = lastResource.FirstOrDefault(r => Equals(GetObject(r.Resource.IdField, r.ResourceData), resourceId))?.GroupIndex;
                     }
                 }
             }
