@@ -85,8 +85,11 @@ namespace Syncfusion.Blazor.Schedule
                         // depends on the browser returning the GUID in the same text format that
                         // Guid.ToString produces.
                         var app = EventProcessed.FirstOrDefault(x => x.UniqueId.ToString().Equals(value.EventGuid, StringComparison.Ordinal));
-                        result.EventData = app.ActualAppointment;
-                        result.ElementType = ElementType.Event;
+                        if (app != null)
+                        {
+                            result.EventData = app.ActualAppointment;
+                            result.ElementType = ElementType.Event;
+                        }
                     }
                     break;
                 // All five cell-like element kinds share this branch and are first tagged as
@@ -260,7 +263,7 @@ namespace Syncfusion.Blazor.Schedule
             if (eventData == null)
             {
                 var repeatEvent = BlockProcessed.FirstOrDefault(x => x.UniqueId.ToString().Equals(eventGuid, StringComparison.Ordinal));
-                return repeatEvent.ActualAppointment;
+                return repeatEvent != null ? repeatEvent.ActualAppointment : Activator.CreateInstance<TValue>();
             }
             return eventData.ActualAppointment;
         }
@@ -389,7 +392,7 @@ namespace Syncfusion.Blazor.Schedule
                     // Without group editing the single resource ID is matched by object.Equals
                     // against each cell's resource ID, so the ID types must match exactly (an int
                     // 2 does not equal a long 2).
-                    groupIndex = level.FirstOrDefault(r => object.Equals(GetObject(r.Resource.IdField, r.ResourceData), resourceId)).GroupIndex;
+                    groupIndex = level.FirstOrDefault(r => object.Equals(GetObject(r.Resource.IdField, r.ResourceData), resourceId))?.GroupIndex;
                 }
             }
             // This is the final check for ungrouped schedules and for single-resource events.
@@ -609,9 +612,16 @@ namespace Syncfusion.Blazor.Schedule
             // Example: with the default true the flag is false during the render; passing false
             // sets it to true while RenderLayout runs.
             IsRefreshEvents = !isRefreshEvents;
-            // ContinueWith resets the flag to false after the render task finishes, whatever its
-            // outcome, so it never stays set for later renders.
-            await RenderLayout(false).ContinueWith(t => IsRefreshEvents = false, TaskScheduler.Current).ConfigureAwait(true);
+            // The finally block resets the flag to false after the render task finishes, whatever
+            // its outcome, so it never stays set for later renders.
+            try
+            {
+                await RenderLayout(false).ConfigureAwait(true);
+            }
+            finally
+            {
+                IsRefreshEvents = false;
+            }
         }
 
         /// <summary>
@@ -650,11 +660,11 @@ namespace Syncfusion.Blazor.Schedule
                     {
                         //Remove the specified resource
                         var init = resource.DataSource.ToList();
-                        // IDs are compared as Int32 after converting both sides, unless IdField is
-                        // the literal text "string", in which case the ID's text is compared with
+                        // IDs are compared as Int32 after converting both sides, unless the stored ID
+                        // is a string, in which case the ID's text is compared with
                         // the property value through Equals; the property is read by reflection,
                         // so IdField must name a public property.
-                        var reomeve = init.Find(data => resource.IdField == "string" ? removeObj.ToString().Equals(data.GetType().GetProperty(resource.IdField).GetValue(data, null)) : Convert.ToInt32(removeObj, CultureInfo.InvariantCulture) == Convert.ToInt32(data.GetType().GetProperty(resource.IdField).GetValue(data, null)));
+                        var reomeve = init.Find(data => data.GetType().GetProperty(resource.IdField).GetValue(data, null) is string ? removeObj.ToString().Equals(data.GetType().GetProperty(resource.IdField).GetValue(data, null)) : Convert.ToInt32(removeObj, CultureInfo.InvariantCulture) == Convert.ToInt32(data.GetType().GetProperty(resource.IdField).GetValue(data, null)));
                         // When no item matches, Find returns the default, and removing it leaves
                         // the list unchanged.
                         init.Remove(reomeve);
