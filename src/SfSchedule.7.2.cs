@@ -216,7 +216,7 @@ namespace Syncfusion.Blazor.Schedule
                     classStylePropUpdate = true;
                 }
 
-                if (property == "Width")
+                if (property == "Width" || property == "Height")
                 {
                     this.StyleText = "width:" + SfBaseUtils.FormatUnit(this.Width) + ";height:" + SfBaseUtils.FormatUnit(this.Height);
                     classStylePropUpdate = true;
