@@ -225,7 +225,7 @@ namespace Syncfusion.Blazor.Schedule
                     }
 					else
 					{
-                        QuickPopupRef.AppointmentData = EventProcessed.FirstOrDefault(e => !QuickPopupRef.ActiveAppGuids.Contains(e.Guid));
+                        QuickPopupRef.AppointmentData = EventProcessed.FirstOrDefault(e => QuickPopupRef.ActiveAppGuids.Contains(e.Guid));
                     }
                 }
                 else
