@@ -139,10 +139,10 @@ namespace Syncfusion.Blazor.Schedule
                             isUpdatesLayout = true;
                         }
 
-                        if (property == "Width")
+                        if (property == "Width" || property == "Height")
                         {
-                            // The style is rebuilt from both Width and Height, although only a
-                            // Width change is checked here.
+                            // The style is rebuilt from both Width and Height when either of them
+                            // changes.
                             this.StyleText = "width:" + SfBaseUtils.FormatUnit(this.Width) + ";height:" + SfBaseUtils.FormatUnit(this.Height);
                             isUpdatesLayout = true;
                         }
