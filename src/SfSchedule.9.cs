@@ -170,6 +170,8 @@ namespace Syncfusion.Blazor.Schedule
 
                 // A one-shot timer (AutoReset false) delays opening by 200 ms and fires exactly
                 // once per click.
+                this.EventClickTimer?.Stop();
+                this.EventClickTimer?.Dispose();
                 this.EventClickTimer = new System.Timers.Timer()
                 {
                     Interval = 200,
