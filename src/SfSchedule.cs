@@ -817,7 +817,7 @@ namespace Syncfusion.Blazor.Schedule
                         Array idArray = id as Array;
                         object resourceData = idArray != null && idArray.Length > 0
                             ? dataSource.FirstOrDefault(x => idArray.GetValue(0).Equals(this.GetObject(ResourceBase.ResourceCollection[colorIndex].IdField, x)))
-                            : dataSource.FirstOrDefault(x => id.Equals(this.GetObject(ResourceBase.ResourceCollection[colorIndex].IdField, x)));
+                            : dataSource.FirstOrDefault(x => id != null && id.Equals(this.GetObject(ResourceBase.ResourceCollection[colorIndex].IdField, x)));
 
                         if (resourceData != null)
                         {
