@@ -520,10 +520,10 @@ namespace Syncfusion.Blazor.Schedule
                 DateTime value;
                 if (type == "Next")
                 {
-                    // Without weekends, Next starts the day after the first rendered date and
-                    // skips non-work days. For example, a first rendered Friday with a
+                    // Without weekends, Next starts the day after the last rendered date and
+                    // skips non-work days. For example, a last rendered Friday with a
                     // Monday-to-Friday work week gives Monday.
-                    value = ActiveView.RenderDates.FirstOrDefault().AddDays(1);
+                    value = ActiveView.RenderDates.LastOrDefault().AddDays(1);
                     while (!ScheduleUtils.IsWorkDay(value, ActiveViewOptions.WorkDays))
                     {
                         value = value.AddDays(1);
@@ -1009,10 +1009,10 @@ namespace Syncfusion.Blazor.Schedule
                 return -1;
             }
 
-            // lastResource holds the first ResourceCollection entry, and its IdField names the id
+            // lastResource holds the last ResourceCollection entry, and its IdField names the id
             // property. Ids are read by reflection, so a record must expose the id as a public CLR
             // property; a dynamic or dictionary-backed record gives null here and never matches.
-            var lastResource = ResourceBase.ResourceCollection.FirstOrDefault();
+            var lastResource = ResourceBase.ResourceCollection.LastOrDefault();
 
             // Iterate through LastResourceLevel to find a match
             for (int index = 0; index < ResourceBase.LastResourceLevel.Count; index++)
