@@ -414,9 +414,9 @@ namespace Syncfusion.Blazor.Schedule
             // the cell was sent to the script in ProcessPasteAction.
             cellDetails.StartTime = DateTime.SpecifyKind(cellDetails.StartTime, DateTimeKind.Local);
             cellDetails.EndTime = DateTime.SpecifyKind(cellDetails.EndTime, DateTimeKind.Local);
-            // Group index 0 resolves no resource, so items pasted into the first group keep their
-            // own resource values.
-            var resource = cellDetails.GroupIndex != 0 ? GetResourceByIndex(cellDetails.GroupIndex) : null;
+            // Only a grouped view resolves the cell's resource, so items pasted without grouping
+            // keep their own resource values.
+            var resource = ActiveViewOptions.Group?.Resources?.Length > 0 ? GetResourceByIndex(cellDetails.GroupIndex) : null;
             // The items are changed in place, and the lambda returns each changed item into
             // cloneData.
             cloneData = [.. pasteEventArgs.Data.Select(item =>
@@ -735,6 +735,10 @@ namespace Syncfusion.Blazor.Schedule
             // The popup's appointment and its active id list are set to this single appointment
             // before it opens.
             QuickPopupRef.AppointmentData = EventProcessed!.FirstOrDefault(x => x.UniqueId.Equals(eventGuid));
+            if (QuickPopupRef.AppointmentData == null)
+            {
+                return;
+            }
             ActiveEventData!.Event = QuickPopupRef.AppointmentData!.ActualAppointment;
             QuickPopupRef.ActiveAppGuids = [eventGuid];
             this.CurrentAction = CurrentAction.Save;

@@ -91,6 +91,10 @@ namespace Syncfusion.Blazor.Schedule
                     foreach (Guid appGuid in eventGuids)
                     {
                         AppointmentData<TValue>? p = EventProcessed.FirstOrDefault(x => x.UniqueId.Equals(appGuid));
+                        if (p == null)
+                        {
+                            continue;
+                        }
                         eventsData.Add(p);
                         dragArgs.SelectedData.Add(ScheduleUtils.CloneData<TValue>(p!.ActualAppointment));
                     }
