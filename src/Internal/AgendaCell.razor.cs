@@ -89,9 +89,9 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 DateTime date = Td.Date.HasValue ? Td.Date.Value : Parent.SelectedDate;
                 if (Td.ClassName != null)
                 {
-                    // From here cssClasses refers to the cell's own ClassName list, so the classes
-                    // added below are also added to Td.ClassName.
-                    cssClasses = Td.ClassName;
+                    // cssClasses starts as a copy of the cell's own ClassName list, so the classes
+                    // added below are not added to Td.ClassName again on each render.
+                    cssClasses = new List<string>(Td.ClassName);
                 }
                 // The cell's own template is only a default; the switch below replaces it with the
                 // view's date or resource header template for those cell types, even when that
