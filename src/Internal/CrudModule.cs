@@ -1191,7 +1191,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
                                 if (collection.Occurrence.Count > 0)
                                 {
-                                    var collectionRecurrenceRule = this.Parent.GetValue(this.Parent.EventFields.RecurrenceRule, collection.Occurrence.FirstOrDefault()).ToString();
+                                    var collectionRecurrenceRule = this.Parent.GetValue(this.Parent.EventFields.RecurrenceRule, collection.Occurrence.FirstOrDefault())?.ToString();
                                     if (collectionRecurrenceRule != null && collectionRecurrenceRule.Contains("COUNT", StringComparison.Ordinal) && childEvent != null)
                                     {
                                         ScheduleUtils.SetValue(collectionRecurrenceRule, this.Parent.EventFields.RecurrenceRule, childEvent);
