@@ -478,7 +478,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 rowCount = Parent.ResourceBase.RenderedResource.Count;
                 contentSlots = await GetContentSlots();
                 Parent.IsResourceScroll = false;
-                if (activeViewOptions.EnableVirtualMask)
+                if (activeViewOptions.EnableVirtualMask && !classNames.Split(' ').Contains("e-virtual-mask"))
                     classNames += " e-virtual-mask";
             }
             await InvokeAsync(StateHasChanged);

@@ -282,7 +282,10 @@ namespace Syncfusion.Blazor.Schedule.Internal
             {
                 await InvokeAsync(StateHasChanged);
                 await Task.Yield();
-                await EventTableRef?.CallStateHasChanged(isVirtualScroll)!;
+                if (EventTableRef != null)
+                {
+                    await EventTableRef.CallStateHasChanged(isVirtualScroll);
+                }
             }
 
             await Task.CompletedTask;

@@ -1441,7 +1441,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 this.rowCount = Parent.ResourceBase.RenderedResource.Count;
                 this.contentSlots = await GetContentSlots();
                 Parent.IsResourceScroll = false;
-                if (this.activeViewOptions.EnableVirtualMask)
+                if (this.activeViewOptions.EnableVirtualMask && !this.classNames.Split(' ').Contains("e-virtual-mask"))
                 {
                     this.classNames += " e-virtual-mask";
                 }
