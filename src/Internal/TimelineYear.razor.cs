@@ -1227,7 +1227,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         }
                         else
                         {
-                            index = 0;
+                            index = isGroup && Parent.UIStateValues.IsGroupAdaptive ? Parent.UIStateValues.GroupIndex : 0;
                             DateTime startTime = GenerateCustomMonth(rowIndex);
                             DateTime lastDate = ScheduleUtils.LastDateOfMonth(startTime).AddDays(1);
                             DateTime endTime = lastDate.AddTicks(-1);

@@ -125,6 +125,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             if (Data != null && Data != data)
             {
                 data = Data;
+                isEventArgsCancel = false;
                 string groupIndex = null;
                 startDate = Data.StartTime.Date;
                 endDate = startDate.AddDays(1);
