@@ -1271,6 +1271,7 @@ namespace Syncfusion.Blazor.Schedule
 
             // End type priority is COUNT, then UNTIL, then Never; the count string must parse as
             // an integer.
+            isCount = isUntil = false;
             if (!string.IsNullOrEmpty(recurrence.count))
             {
                 endCount = int.Parse(recurrence.count, CultureInfo.InvariantCulture);
@@ -1354,9 +1355,9 @@ namespace Syncfusion.Blazor.Schedule
                 // date, and no later than MaxDate. If the start date is after the chosen end date,
                 // endDate becomes the start date; the clamped value is written back to endDate, so
                 // the picker shows it too.
-                if (endDate < MinDate || endDate < startDate)
+                if (endDate < MinDate || endDate < StartDate)
                 {
-                    endDate = startDate < MinDate ? MinDate : startDate;
+                    endDate = StartDate < MinDate ? MinDate : StartDate;
                 }
                 else if (endDate > MaxDate)
                 {
