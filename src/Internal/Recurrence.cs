@@ -86,7 +86,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
             if (recurrenceRule.Contains("UNTIL", StringComparison.Ordinal))
             {
-                this.endDate = DateTime.ParseExact(this.untilValue, "yyyyMMddTHHmmssZ", CultureInfo.CurrentCulture);
+                this.endDate = DateTime.ParseExact(this.untilValue, "yyyyMMddTHHmmssZ", CultureInfo.InvariantCulture);
                 this.endDate = this.endDate.Value.ToUniversalTime().Date;
                 this.endDate = new DateTime(this.endDate.Value.Year, this.endDate.Value.Month, this.endDate.Value.Day, 23, 59, 0);
                 this.endDate = isSpecificDateRange && this.endDate.Value >= dateRangeEnd!.Value ? dateRangeEnd : this.endDate;
@@ -396,7 +396,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             }
             else if (!string.IsNullOrEmpty(this.untilValue))
             {
-                DateTime untilDate = DateTime.ParseExact(this.untilValue, "yyyyMMddTHHmmssZ", CultureInfo.CurrentCulture);
+                DateTime untilDate = DateTime.ParseExact(this.untilValue, "yyyyMMddTHHmmssZ", CultureInfo.InvariantCulture);
                 field = field + comma + space + (localizer.GetText("RecurrenceEditor_SummaryUntil") ?? "until") + space + untilDate.Day + space + monthValue[untilDate.Month - 1] + space + untilDate.Year;
             }
 
