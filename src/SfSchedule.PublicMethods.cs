@@ -664,10 +664,10 @@ namespace Syncfusion.Blazor.Schedule
                         // is a string, in which case the ID's text is compared with
                         // the property value through Equals; the property is read by reflection,
                         // so IdField must name a public property.
-                        var reomeve = init.Find(data => data.GetType().GetProperty(resource.IdField).GetValue(data, null) is string ? removeObj.ToString().Equals(data.GetType().GetProperty(resource.IdField).GetValue(data, null)) : Convert.ToInt32(removeObj, CultureInfo.InvariantCulture) == Convert.ToInt32(data.GetType().GetProperty(resource.IdField).GetValue(data, null)));
+                        var removeItem = init.Find(data => data.GetType().GetProperty(resource.IdField).GetValue(data, null) is string ? removeObj.ToString().Equals(data.GetType().GetProperty(resource.IdField).GetValue(data, null)) : Convert.ToInt32(removeObj, CultureInfo.InvariantCulture) == Convert.ToInt32(data.GetType().GetProperty(resource.IdField).GetValue(data, null)));
                         // When no item matches, Find returns the default, and removing it leaves
                         // the list unchanged.
-                        init.Remove(reomeve);
+                        init.Remove(removeItem);
                         resource.DataSource = init;
                     }
                 }

@@ -437,7 +437,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 EventFieldsMapping eventFields = Parent.EventFields;
                 // Activator.CreateInstance<T>() needs a public parameterless constructor. The
                 // instance is used only to look up the recurrence-rule property by name.
-                T acutalDataType = Activator.CreateInstance<T>();
+                T actualDataType = Activator.CreateInstance<T>();
                 // Three conditions are joined with And: start ≥ range start, end ≥ range start and
                 // start < range end. Then, through Or, a second pair is added: start ≤ range start
                 // and end > range start.
@@ -451,7 +451,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 // When T has a property named by the recurrence-rule mapping, a condition on that
                 // field is joined with Or to the range filter. Otherwise the range filter is used
                 // alone.
-                if (acutalDataType != null && acutalDataType.GetType().GetProperty(eventFields.RecurrenceRule) != null)
+                if (actualDataType != null && actualDataType.GetType().GetProperty(eventFields.RecurrenceRule) != null)
                 {
                     recurringFilter = new WhereFilter { Field = eventFields.RecurrenceRule, Operator = Operator.NotEqual.ToString().ToLower(CultureInfo.InvariantCulture), value = null }
                     .And(new WhereFilter { Field = eventFields.RecurrenceRule, Operator = Operator.NotEqual.ToString().ToLower(CultureInfo.InvariantCulture), value = string.Empty });

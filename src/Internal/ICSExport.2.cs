@@ -14,14 +14,14 @@ namespace Syncfusion.Blazor.Schedule.Internal
     }
     internal class ICSExport
     {
-        private static object GenerateKeyValue(string key, object swaAppointment)
+        private static object GenerateKeyValue(string key, object appointment)
         {
             try
             {
-                Type appointmentType = swaAppointment.GetType();
-                if (appointmentType.GetProperty(key)?.GetValue(swaAppointment) != null)
+                Type appointmentType = appointment.GetType();
+                if (appointmentType.GetProperty(key)?.GetValue(appointment) != null)
                 {
-                    return appointmentType.GetProperty(key)?.GetValue(swaAppointment);
+                    return appointmentType.GetProperty(key)?.GetValue(appointment);
                 }
                 else
                 {
@@ -193,8 +193,8 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         icsData.RecurrenceId = ";TZID=\"" + StartTimeZone?.ToString() + "\"" + ConvertToString(startDate, isAllDay.Equals("true"));
                     }
 
-                    var swaAppPorperty = item.GetType();
-                    var swaAppProperties = swaAppPorperty.GetProperties();
+                    var itemType = item.GetType();
+                    var itemProperties = itemType.GetProperties();
                     List<string> fieldsList = new List<string>();
                     var syncfusionfieldProperties = fields.GetType().GetProperties();
                     List<string> namesFields = new List<string>();
@@ -203,11 +203,11 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         namesFields.Add(field.Name);
                     }
 
-                    foreach (var swaField in swaAppProperties)
+                    foreach (var itemProperty in itemProperties)
                     {
-                        if (!namesFields.Contains(swaField.Name))
+                        if (!namesFields.Contains(itemProperty.Name))
                         {
-                            fieldsList.Add(swaField.Name.ToUpper(CultureInfo.InvariantCulture) + ":" + swaAppPorperty.GetProperty(swaField.Name.ToString()).GetValue(item, null)?.ToString());
+                            fieldsList.Add(itemProperty.Name.ToUpper(CultureInfo.InvariantCulture) + ":" + itemType.GetProperty(itemProperty.Name.ToString()).GetValue(item, null)?.ToString());
                         }
                     }
 

@@ -26,14 +26,14 @@ internal class ICSExport<TValue>
     private SfSchedule<TValue> parent { get; set; }
 
     /// <summary>Gets the value of the given property of the appointment, or an empty string.</summary>
-    internal static object GenerateKeyValue(string key, object swaAppointment)
+    internal static object GenerateKeyValue(string key, object appointment)
     {
         try
         {
-            Type myType = swaAppointment.GetType();
-            if (myType.GetProperty(key)?.GetValue(swaAppointment) != null)
+            Type myType = appointment.GetType();
+            if (myType.GetProperty(key)?.GetValue(appointment) != null)
             {
-                return myType.GetProperty(key)?.GetValue(swaAppointment);
+                return myType.GetProperty(key)?.GetValue(appointment);
             }
             else
             {
@@ -198,67 +198,67 @@ internal class ICSExport<TValue>
         Dictionary<string, string> guidValues = new Dictionary<string, string>();
         if (dataSource != null && fields != null)
         {
-            foreach (var swaAppointment in dataSource)
+            foreach (var appointment in dataSource)
             {
                 ICalEvent data = new ICalEvent();
-                object swaEndValue = GenerateKeyValue(fields.EndTime, swaAppointment);
-                object swaStartValue = GenerateKeyValue(fields.StartTime, swaAppointment);
-                if (!(swaEndValue is DateTime utcEndTime))
+                object endValue = GenerateKeyValue(fields.EndTime, appointment);
+                object startValue = GenerateKeyValue(fields.StartTime, appointment);
+                if (!(endValue is DateTime utcEndTime))
                 {
-                    DateTime.TryParse(swaEndValue.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out utcEndTime);
+                    DateTime.TryParse(endValue.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out utcEndTime);
                 }
 
-                if (!(swaStartValue is DateTime utcStartTime))
+                if (!(startValue is DateTime utcStartTime))
                 {
-                    DateTime.TryParse(swaStartValue.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out utcStartTime);
+                    DateTime.TryParse(startValue.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out utcStartTime);
                 }
-                var swaStartTimezone = GenerateKeyValue(fields.StartTimezone, swaAppointment);
-                var swaEndTimezone = GenerateKeyValue(fields.EndTimezone, swaAppointment);
-                var startTimezone = (swaStartTimezone as string);
-                var endTimezone = (swaEndTimezone as string);
-                if (string.IsNullOrEmpty(swaStartTimezone as string))
+                var startTimezoneName = GenerateKeyValue(fields.StartTimezone, appointment);
+                var endTimezoneName = GenerateKeyValue(fields.EndTimezone, appointment);
+                var startTimezone = (startTimezoneName as string);
+                var endTimezone = (endTimezoneName as string);
+                if (string.IsNullOrEmpty(startTimezoneName as string))
                 {
-                    swaStartTimezone = timezone;
-                }
-
-                if (string.IsNullOrEmpty(swaEndTimezone as string))
-                {
-                    swaEndTimezone = timezone;
+                    startTimezoneName = timezone;
                 }
 
-                var swaIsAllDay = GenerateKeyValue(fields.IsAllDay, swaAppointment);
-                if (swaIsAllDay.Equals(true))
+                if (string.IsNullOrEmpty(endTimezoneName as string))
+                {
+                    endTimezoneName = timezone;
+                }
+
+                var isAllDay = GenerateKeyValue(fields.IsAllDay, appointment);
+                if (isAllDay.Equals(true))
                 {
                     data.DTStart = ";VALUE=DATE:" + ConvertToString(utcStartTime, true);
                     data.DTEnd = ";VALUE=DATE:" + ConvertToString(utcEndTime, true);
                 }
-                else if (swaIsAllDay.Equals(false) && !string.IsNullOrEmpty(GenerateKeyValue(fields.RecurrenceRule, swaAppointment).ToString()))
+                else if (isAllDay.Equals(false) && !string.IsNullOrEmpty(GenerateKeyValue(fields.RecurrenceRule, appointment).ToString()))
                 {
                     data.DTStart = ":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcStartTime, startTimezone, endTimezone), false);
                     data.DTEnd = ":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcEndTime, startTimezone, endTimezone), false);
                 }
                 else
                 {
-                    data.DTStart = ";TZID=\"" + swaStartTimezone + "\":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcStartTime, startTimezone, endTimezone), false);
-                    data.DTEnd = ";TZID=\"" + swaEndTimezone + "\":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcEndTime, startTimezone, endTimezone), false);
+                    data.DTStart = ";TZID=\"" + startTimezoneName + "\":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcStartTime, startTimezone, endTimezone), false);
+                    data.DTEnd = ";TZID=\"" + endTimezoneName + "\":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcEndTime, startTimezone, endTimezone), false);
                 }
 
-                var swaId = GenerateKeyValue(fields.Id, swaAppointment).ToString();
-                data.UId = string.IsNullOrEmpty(swaId) ? Guid.NewGuid().ToString() : swaId;
-                guidValues.TryAdd(swaId, data.UId);
-                data.Summary = GenerateKeyValue(fields.Subject, swaAppointment).ToString();
-                data.Description = GenerateKeyValue(fields.Description, swaAppointment).ToString();
-                data.Location = GenerateKeyValue(fields.Location, swaAppointment).ToString();
-                data.RRule = GenerateKeyValue(fields.RecurrenceRule, swaAppointment).ToString();
-                data.EXDATE = GenerateKeyValue(fields.RecurrenceException, swaAppointment).ToString();
-                var recurrenceValue = GenerateKeyValue(fields.RecurrenceID, swaAppointment).ToString();
+                var id = GenerateKeyValue(fields.Id, appointment).ToString();
+                data.UId = string.IsNullOrEmpty(id) ? Guid.NewGuid().ToString() : id;
+                guidValues.TryAdd(id, data.UId);
+                data.Summary = GenerateKeyValue(fields.Subject, appointment).ToString();
+                data.Description = GenerateKeyValue(fields.Description, appointment).ToString();
+                data.Location = GenerateKeyValue(fields.Location, appointment).ToString();
+                data.RRule = GenerateKeyValue(fields.RecurrenceRule, appointment).ToString();
+                data.EXDATE = GenerateKeyValue(fields.RecurrenceException, appointment).ToString();
+                var recurrenceValue = GenerateKeyValue(fields.RecurrenceID, appointment).ToString();
                 recurrenceValues.Add(data.UId, recurrenceValue);
                 if (!string.IsNullOrEmpty(recurrenceValue))
                 {
-                    data.RecurrenceId = ";TZID=\"" + swaStartTimezone + "\":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcStartTime, startTimezone, endTimezone), swaIsAllDay.Equals(true));
+                    data.RecurrenceId = ";TZID=\"" + startTimezoneName + "\":" + ConvertToString(parent.EventBase.ConvertTimeToAppointmentTimezone(utcStartTime, startTimezone, endTimezone), isAllDay.Equals(true));
                 }
 
-                var customType = swaAppointment.GetType();
+                var customType = appointment.GetType();
                 var customProps = customType.GetProperties();
                 var customList = new List<string>();
                 PropertyInfo[] props = fields.GetType().GetProperties();
@@ -273,7 +273,7 @@ internal class ICSExport<TValue>
                 {
                     if (!result.Contains(property.Name))
                     {
-                        customList.Add(property.Name.ToUpper(CultureInfo.InvariantCulture) + ":" + EscapeText(customType.GetProperty(property.Name.ToString()).GetValue(swaAppointment, null)?.ToString()));
+                        customList.Add(property.Name.ToUpper(CultureInfo.InvariantCulture) + ":" + EscapeText(customType.GetProperty(property.Name.ToString()).GetValue(appointment, null)?.ToString()));
                     }
                 }
 
