@@ -165,7 +165,7 @@ namespace Syncfusion.Blazor.Schedule
         {
             int[]? intValues = toObject as int[];
             string[]? stringValues = toObject as string[];
-            Guid[]? guildValues = toObject as Guid[];
+            Guid[]? guidValues = toObject as Guid[];
             long[]? longValues = toObject as long[];
             object? targetData = null;
             if (intValues != null)
@@ -178,7 +178,7 @@ namespace Syncfusion.Blazor.Schedule
                 targetData = targetList.ToArray();
             }
 
-            if (guildValues != null)
+            if (guidValues != null)
             {
                 targetData = Array.ConvertAll(targetList.ToArray(), Guid.Parse);
             }

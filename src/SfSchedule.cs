@@ -889,10 +889,10 @@ namespace Syncfusion.Blazor.Schedule
                 // Pending changes are handled once the component has rendered, or earlier when
                 // EventSettings or ScheduleResources changed, and never while a date or view
                 // change is in progress.
-                bool hasPrRe = this.IsRendered || this.PropertyChanges.ContainsKey(nameof(EventSettings))
+                bool canHandleChanges = this.IsRendered || this.PropertyChanges.ContainsKey(nameof(EventSettings))
                     || this.PropertyChanges.ContainsKey(nameof(ScheduleResources));
 
-                if (hasPrRe && !this.IsDateChanged && !this.IsViewChanged)
+                if (canHandleChanges && !this.IsDateChanged && !this.IsViewChanged)
                 {
                     await this.OnPropertyChangeHandler().ConfigureAwait(true);
                     this.PropertyChanges.Clear();

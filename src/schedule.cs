@@ -229,10 +229,10 @@ namespace Syncfusion.Blazor.Schedule
         {
             // Works as a one-shot switch: PreventRender suppresses exactly the next render, and
             // later renders proceed again.
-            var beVal = this.shouldRender;
+            var renderNow = this.shouldRender;
             // Clearing the value to re render the component as default.
             this.shouldRender = true;
-            return beVal;
+            return renderNow;
         }
 
         /// <summary>

@@ -131,7 +131,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         duration = duration + 3600000;
                     }
 
-                    // Note(EJ2-77962825) : (StartTime and EndTime) == (12:00 AM & Next day 12:00 AM) considered as multiple days
+                    // Note: (StartTime and EndTime) == (12:00 AM & Next day 12:00 AM) considered as multiple days
                     var formatText = duration / 86400000 >= 1 ? allDayText : time;
                     allDayText = formatText + " (" + Localizer.GetText("Schedule_Day") + " " + Event.Index.ToString() + "/" + Event.Count.ToString() + ")";
                 }

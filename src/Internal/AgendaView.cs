@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor.Internal;
 using Syncfusion.Blazor.Data;
-using V = Syncfusion.Blazor.Internal;
 using Syncfusion.Blazor.Schedule.Internal;
 using Syncfusion.Blazor.Buttons;
 namespace Syncfusion.Blazor.Schedule.Internal
@@ -268,7 +267,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
             if (loadMore)
             {
-                var displayDate = V.Intl.GetDateFormat<DateTime>(RenderDates.Last(), "d MMM yyyy", null);
+                var displayDate = Intl.GetDateFormat<DateTime>(RenderDates.Last(), "d MMM yyyy", null);
                 __builder.OpenElement(40, "tr");
                 __builder.AddAttribute(41, "role", "row");
                 __builder.AddAttribute(42, "class", "e-agenda-load-more");

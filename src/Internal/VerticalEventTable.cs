@@ -223,41 +223,41 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     }
                     // Works on a clone, so the shared event data keeps its original times and
                     // classes.
-                    var data1 = eventData.Clone() as AppointmentData<TValue>;
-                    data1.GroupIndex = index;
-                    data1.Color = color ?? Parent.ResourceColor(data1);
-                    data1.ClassNames = new List<string> { "e-appointment e-all-day-appointment" };
+                    var clone = eventData.Clone() as AppointmentData<TValue>;
+                    clone.GroupIndex = index;
+                    clone.Color = color ?? Parent.ResourceColor(clone);
+                    clone.ClassNames = new List<string> { "e-appointment e-all-day-appointment" };
                     // Only the first piece returned by SplitEvent is used; its times and span
                     // flags are copied onto the clone below.
-                    List<AppointmentData<TValue>> dataShoot = Parent.EventBase.SplitEvent(data1, eventRenderDates, colLevels[i].WorkDays, false);
-                    if (dataShoot.Count != 0)
+                    List<AppointmentData<TValue>> splitPieces = Parent.EventBase.SplitEvent(clone, eventRenderDates, colLevels[i].WorkDays, false);
+                    if (splitPieces.Count != 0)
                     {
-                        AppointmentData<TValue> splittedData = dataShoot.First();
+                        AppointmentData<TValue> splittedData = splitPieces.First();
                         // Assigns the row index onto the split piece by comparing it against
                         // pieces already placed in the same group that cover this column's date.
-                        GetOverlapIndex(splittedData, renderDates[i].Date, renderedEvents, data1.GroupIndex);
-                        data1.OverlapIndex = data1.Index = splittedData.Index;
-                        data1.Count = splittedData.Count;
-                        data1.StartTime = splittedData.StartTime;
-                        data1.EndTime = splittedData.EndTime;
+                        GetOverlapIndex(splittedData, renderDates[i].Date, renderedEvents, clone.GroupIndex);
+                        clone.OverlapIndex = clone.Index = splittedData.Index;
+                        clone.Count = splittedData.Count;
+                        clone.StartTime = splittedData.StartTime;
+                        clone.EndTime = splittedData.EndTime;
                         if (!Parent.ActiveViewOptions.Group.ByDate)
                         {
-                            data1.IsTopSpan = splittedData.IsTopSpan;
-                            data1.IsBottomSpan = splittedData.IsBottomSpan;
+                            clone.IsTopSpan = splittedData.IsTopSpan;
+                            clone.IsBottomSpan = splittedData.IsBottomSpan;
                         }
                         // Rows 0 to 2 stay visible; from the fourth row on, the entry gets the
                         // hidden more-event classes. For example, four all-day events on one day
                         // get rows 0, 1, 2 and 3, and only the last is hidden.
-                        if (data1.Index > 2)
+                        if (clone.Index > 2)
                         {
-                            data1.ClassNames.Add("e-more-event e-appointment-hide");
+                            clone.ClassNames.Add("e-more-event e-appointment-hide");
                         }
-                        Parent.EventBase.SetAppointmentClass(data1);
+                        Parent.EventBase.SetAppointmentClass(clone);
                         // The split piece, not the clone, is recorded, so later columns test
                         // overlap against its clipped range.
                         renderedEvents.Add(splittedData);
-                        uniqueEvents[index].Add(data1.UniqueId.ToString());
-                        eventCollections.Add(data1);
+                        uniqueEvents[index].Add(clone.UniqueId.ToString());
+                        eventCollections.Add(clone);
                     }
                 }
                 // Flags the last entry of each column whatever its row; BuildRenderTree passes

@@ -180,8 +180,8 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 if (this.ClassName == "e-day-wrapper")
                 {
                     ScheduleUtils.AddOrUpdateItem(this.attributes, "data-duration", (this.Data.EndTime - this.Data.StartTime).TotalMilliseconds.ToString());
-                    var r = (this.Data.StartTime - this.Data.StartTime.Date.Add(this.Parent.EventBase.ScheduleStart)).TotalMilliseconds;
-                    ScheduleUtils.AddOrUpdateItem(this.attributes, "data-top-start-duration", r.ToString());
+                    var topStartDuration = (this.Data.StartTime - this.Data.StartTime.Date.Add(this.Parent.EventBase.ScheduleStart)).TotalMilliseconds;
+                    ScheduleUtils.AddOrUpdateItem(this.attributes, "data-top-start-duration", topStartDuration.ToString());
                 }
 
                 if (this.Parent.EventTooltipRef != null)
