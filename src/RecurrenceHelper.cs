@@ -29,8 +29,7 @@ namespace Syncfusion.Blazor.Schedule
         /// <param name="localizer">Specifies the component localization.</param>
         public static string GetRuleSummary(string recurrenceRule, ISyncfusionStringLocalizer localizer)
         {
-            Recurrence globalize = new Recurrence();
-            return globalize.GetRuleSummary(recurrenceRule, localizer);
+            return new Recurrence().GetRuleSummary(recurrenceRule, localizer);
         }
     }
 }

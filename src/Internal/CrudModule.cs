@@ -744,8 +744,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             {
                 var query = this.GetQuery();
                 var editParams = CrudModule<T>.SetParamsDefaultValues();
-                var eventsDataCollection = followOccurrenceData;
-                this.ProcessFollowingEvents(args, eventsDataCollection, editParams, actionType);
+                this.ProcessFollowingEvents(args, followOccurrenceData, editParams, actionType);
                 await this.SaveChanges(editParams, query).ConfigureAwait(true);
                 await this.TriggerActionComplete(editParams, actionType).ConfigureAwait(true);
             }

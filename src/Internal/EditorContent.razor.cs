@@ -611,7 +611,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             var memberExpression = Expression.Constant(EventData, typeof(TValue));
             if (parent.EventSettings.ScheduleField.FieldSubject.Validation != null)
             {
-                var rules = parent.EventSettings.ScheduleField.FieldSubject.Validation as ValidationRules;
+                var rules = parent.EventSettings.ScheduleField.FieldSubject.Validation;
                 if (rules != null)
                 {
                     expando.Add(Fields.Subject, rules.ToDictionary());
@@ -635,7 +635,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     var descriptionExpression = Expression.Property(memberExpression, Fields.Description);
                     descripExp = Expression.Lambda<Func<string>>(descriptionExpression);
                 }
-                var rules = parent.EventSettings.ScheduleField.FieldDescription.Validation as ValidationRules;
+                var rules = parent.EventSettings.ScheduleField.FieldDescription.Validation;
                 if (rules != null)
                 {
                     expando.Add(Fields.Description, rules.ToDictionary());
@@ -652,7 +652,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     var locationExpression = Expression.Property(memberExpression, Fields.Location);
                     locationExp = Expression.Lambda<Func<string>>(locationExpression);
                 }
-                var rules = parent.EventSettings.ScheduleField.FieldLocation.Validation as ValidationRules;
+                var rules = parent.EventSettings.ScheduleField.FieldLocation.Validation;
                 if (rules != null)
                 {
                     expando.Add(Fields.Location, rules.ToDictionary());
@@ -666,7 +666,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             {
                 var startDateExpression = Expression.Property(memberExpression, Fields.StartTime);
                 startDateExp = Expression.Lambda<Func<DateTime>>(startDateExpression);
-                var rules = parent.EventSettings.ScheduleField.FieldStartTime.Validation as ValidationRules;
+                var rules = parent.EventSettings.ScheduleField.FieldStartTime.Validation;
                 if (rules != null)
                 {
                     expando.Add(Fields.StartTime, rules.ToDictionary());
@@ -680,7 +680,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             {
                 var endDateExpression = Expression.Property(memberExpression, Fields.EndTime);
                 endDateExp = Expression.Lambda<Func<DateTime>>(endDateExpression);
-                var rules = parent.EventSettings.ScheduleField.FieldEndTime.Validation as ValidationRules;
+                var rules = parent.EventSettings.ScheduleField.FieldEndTime.Validation;
                 if (rules != null)
                 {
                     expando.Add(Fields.EndTime, rules.ToDictionary());

@@ -506,7 +506,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                             continue;
                         var groupId = parent.GetObject(lastResourceData.GroupIDField!, lastResourceData.DataSource!.ToList()[index]);
                         var lastLevelValues = lastLevel.Where(data => object.Equals(parent.GetObject(lastResourceData.IdField!, data.ResourceData), resourceData[k])).ToList();
-                        var currentData = groupId == null ? lastLevelValues.First().GroupOrder : lastLevelValues.FirstOrDefault(data => object.Equals(parent.GetObject(lastResourceData.GroupIDField!, data.ResourceData), groupId))?.GroupOrder as List<string>;
+                        var currentData = groupId == null ? lastLevelValues.First().GroupOrder : lastLevelValues.FirstOrDefault(data => object.Equals(parent.GetObject(lastResourceData.GroupIDField!, data.ResourceData), groupId))?.GroupOrder;
                         for (int levelIndex = 0; levelIndex < parent.ResourceBase!.ResourceCollection.Count; levelIndex++)
                         {
                             string fld = parent.ResourceBase.ResourceCollection[levelIndex].Field!;

@@ -44,9 +44,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             var maxId = parent.EventBase.GetMaxEventId(0);
             foreach (var element in parent.EventsData)
             {
-                object eventValue = element;
-                var uidValue = ICSExport<TValue>.GenerateKeyValue("Id", eventValue).ToString();
-                uid.Add(uidValue);
+                uid.Add(ICSExport<TValue>.GenerateKeyValue("Id", element).ToString());
             }
 
             if (ical != null && eventFields != null)

@@ -427,7 +427,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             if (Parent.IsCustomMonth())
             {
                 var startDate = GetMonthStart(currentDate);
-                return startDate.AddDays((7 * (Parent.ActiveViewOptions.NumberOfWeeks > 0 ? Parent.ActiveViewOptions.NumberOfWeeks : 6)) - 1);
+                return startDate.AddDays((WEEK_LENGTH * (Parent.ActiveViewOptions.NumberOfWeeks > 0 ? Parent.ActiveViewOptions.NumberOfWeeks : 6)) - 1);
             }
             else
             {
@@ -570,8 +570,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 }
 
                 // Allowing the WorkCells to modify the converted slot datas by adding/removing the class names.
-                bool isCustomMonth = Parent.IsCustomMonth();
-                await SetWorkCellClass(slotData, isCustomMonth);
+                await SetWorkCellClass(slotData, Parent.IsCustomMonth());
                 slotDatas[SlotrowIndex].Add(slotData);
             }
 

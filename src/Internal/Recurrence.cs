@@ -138,7 +138,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
             if (this.isSpecificDateRange && recurrenceStartDate < this.specificStartDateTime!.Value && this.recCount == 0)
             {
                 this.addDate = this.specificStartDateTime.Value.Date.Add(this.recStartDate.TimeOfDay);
-                int duration = (int)(this.addDate - recurrenceStartDate).Days;
+                int duration = (this.addDate - recurrenceStartDate).Days;
                 switch (this.freq)
                 {
                     case "DAILY":
@@ -1123,8 +1123,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
         private string GetMonthSummary(string[] days, ISyncfusionStringLocalizer localizer)
         {
             string[] position = { "First", "Second", "Third", "Fourth", "Last" };
-            string space = " ";
-            string monthSummary = space;
+            string monthSummary = " ";
             if (!string.IsNullOrEmpty(this.byMonthDayCount))
             {
                 monthSummary += int.Parse(this.byMonthDayCount, CultureInfo.InvariantCulture).ToString();

@@ -100,7 +100,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                             // Each following level is filtered by the values chosen at this
                             // component's own level, not by the level directly above it.
                             Array tempVal = (Array)parent.ResourceCollection[ResourceIndex].ResourceValue;
-                            IEnumerable<object> bindingDataSource = parent.ResourceCollection[i + 1]?.DataSource as IEnumerable<object>;
+                            IEnumerable<object> bindingDataSource = parent.ResourceCollection[i + 1]?.DataSource;
 
                             // For each selected value, the child items whose group id string
                             // equals that value's string are unioned into the result, so items
@@ -145,7 +145,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     {
                         if (i + 1 < parent.ScheduleResources.Count)
                         {
-                            IEnumerable<object> bindingDataSource = parent.ResourceCollection[i + 1]?.DataSource as IEnumerable<object>;
+                            IEnumerable<object> bindingDataSource = parent.ResourceCollection[i + 1]?.DataSource;
                             parent.ResourceCollection[i + 1].ResourceDataSource = parent.ResourceCollection[i + 1]?.DataSource.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d).ToString() == parent.ResourceCollection[i].ResourceValue.ToString());
 
                             // If no child matches, the level falls back to its full DataSource

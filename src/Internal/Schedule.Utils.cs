@@ -233,8 +233,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
 
         internal static DateTime LastDateOfMonth(DateTime date)
         {
-            DateTime firstDayOfMonth = new DateTime(date.Year, date.Month, 1).AddMonths(1);
-            return firstDayOfMonth.AddDays(-1);
+            return new DateTime(date.Year, date.Month, 1).AddMonths(1).AddDays(-1);
         }
 
         internal static bool Equals<T>(T oldData, T newData)

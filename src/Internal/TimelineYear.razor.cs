@@ -1061,8 +1061,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 DateTime sTime = startTime.Date;
                 if (endTime.TimeOfDay.TotalMilliseconds <= 0)
                 {
-                    DateTime eTime = endTime.Date;
-                    DateTime tempDate = eTime.AddDays(-1);
+                    DateTime tempDate = endTime.Date.AddDays(-1);
                     DateTime maxDate = sTime > tempDate ? sTime : tempDate;
                     maxDate = maxDate.AddDays(1);
                     endTime = maxDate.AddTicks(-1);

@@ -571,10 +571,10 @@ namespace Syncfusion.Blazor.Schedule.Internal
                 endtime = startTime.AddMinutes(Parent.EventSettings.MinimumEventDuration);
                 // Example: with a 30-minute minimum and a window ending at 17:30, an event at
                 // 17:20–17:25 would end at 17:50, so it is moved to 17:00–17:30.
-                if (endtime > ((DateTime)startTime.Date.Add(Parent.EventBase.ScheduleEnd)).AddMinutes(Parent.EventBase.Minute))
+                if (endtime > startTime.Date.Add(Parent.EventBase.ScheduleEnd).AddMinutes(Parent.EventBase.Minute))
                 {
-                    startTime = ((DateTime)startTime.Date.Add(Parent.EventBase.ScheduleEnd)).AddMinutes(Parent.EventBase.Minute).AddMinutes(-Parent.EventSettings.MinimumEventDuration);
-                    endtime = ((DateTime)startTime.Date.Add(Parent.EventBase.ScheduleEnd)).AddMinutes(Parent.EventBase.Minute);
+                    startTime = startTime.Date.Add(Parent.EventBase.ScheduleEnd).AddMinutes(Parent.EventBase.Minute).AddMinutes(-Parent.EventSettings.MinimumEventDuration);
+                    endtime = startTime.Date.Add(Parent.EventBase.ScheduleEnd).AddMinutes(Parent.EventBase.Minute);
                 }
             }
             data.StartTime = startTime;
@@ -862,7 +862,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     for (int i = 0; i < colLevels.Count; i++)
                     {
                         __builder.OpenElement(0, "td");
-                        __builder.AddAttribute(1, "class", (string)(object)className);
+                        __builder.AddAttribute(1, "class", className);
                         __builder.AddMultipleAttributes(2, (System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, object>>)attributes[startIndex + i]);
                         __builder.OpenElement(3, "div");
                         __builder.AddAttribute(4, "id", "e-appointment-wrapper-" + (startIndex + i));
@@ -870,8 +870,8 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         foreach (AppointmentData<TValue> data in EventCollection[i])
                         {
                             __builder.OpenComponent<VerticalEvents<TValue>>(6);
-                            __builder.AddComponentParameter(7, "Data", (object)((Syncfusion.Blazor.Schedule.AppointmentData<TValue>)(data)));
-                            __builder.AddComponentParameter(8, "ClassName", (object)((string)(className)));
+                            __builder.AddComponentParameter(7, "Data", data);
+                            __builder.AddComponentParameter(8, "ClassName", className);
                             // Keys set by UpdateEventKey let the diff keep each VerticalEvents
                             // instance matched to its appointment.
                             __builder.SetKey(data.Key);
@@ -890,18 +890,18 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     for (int i = 0; i < allDayCollevels.Count; i++)
                     {
                         __builder.OpenElement(9, "td");
-                        __builder.AddAttribute(10, "class", (string)(object)className);
+                        __builder.AddAttribute(10, "class", className);
                         __builder.AddMultipleAttributes(11, (System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, object>>)attributes[i]);
                         if (startIndex <= i && (startIndex + colLevels.Count - 1) >= i)
                         {
                             foreach (AppointmentData<TValue> data in EventCollection[i - startIndex])
                             {
                                 __builder.OpenComponent<VerticalEvents<TValue>>(12);
-                                __builder.AddComponentParameter(13, "Data", (object)((Syncfusion.Blazor.Schedule.AppointmentData<TValue>)(data)));
-                                __builder.AddComponentParameter(14, "ClassName", (object)((string)(className)));
+                                __builder.AddComponentParameter(13, "Data", data);
+                                __builder.AddComponentParameter(14, "ClassName", className);
                                 // LastIndex is the row index of the column's final entry, the one
                                 // flagged as the more-indicator holder.
-                                __builder.AddComponentParameter(15, "LastIndex", (object)((EventCollection[i - startIndex].Last().Index)));
+                                __builder.AddComponentParameter(15, "LastIndex", EventCollection[i - startIndex].Last().Index);
                                 __builder.SetKey(data.Key);
                                 __builder.CloseComponent();
                             }
