@@ -618,9 +618,9 @@ namespace Syncfusion.Blazor.Schedule
             }
             if (args.Cancel)
             {
-                // Without server binding, a cancelled click marks the appointment readonly. Later
-                // clicks on it then return at the first check, and double clicks are ignored too.
-                appointmentData.IsReadonly = isServerBinding ? appointmentData.IsReadonly : true;
+                // A cancelled click opens nothing; as for a refused click, any pending event click
+                // timer is closed.
+                EventClickTimer?.Close();
             }
             else
             {
