@@ -211,13 +211,13 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         if (i + 1 < parent.ScheduleResources.Count)
                         {
                             IEnumerable<object> dataSource = new object[0];
-                            Array resValues = (Array)parent.ResourceCollection[ResourceIndex].ResourceValue;
+                            Array resValues = parent.ResourceCollection[i].ResourceValue as Array ?? new[] { parent.ResourceCollection[i].ResourceValue };
                             IEnumerable<object> dataCollection = parent.ResourceCollection[i + 1]?.DataSource;
                             for (int j = 0; j < resValues.Length; j++)
                             {
                                 if (dataCollection != null)
                                 {
-                                    dataSource = dataSource.Union(dataCollection.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d).ToString() == resValues.GetValue(j).ToString())).ToList();
+                                    dataSource = dataSource.Union(dataCollection.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d)?.ToString() == resValues.GetValue(j)?.ToString())).ToList();
                                 }
                             }
                             parent.ResourceCollection[i + 1].ResourceDataSource = dataSource;
@@ -245,7 +245,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         if (i + 1 < parent.ScheduleResources.Count)
                         {
                             IEnumerable<object> dataCollection = parent.ResourceCollection[i + 1]?.DataSource;
-                            parent.ResourceCollection[i + 1].ResourceDataSource = dataCollection.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d).ToString() == parent.ResourceCollection[i].ResourceValue.ToString());
+                            parent.ResourceCollection[i + 1].ResourceDataSource = dataCollection.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d)?.ToString() == parent.ResourceCollection[i].ResourceValue?.ToString());
                             if (parent.ResourceCollection[i + 1].ResourceDataSource.Count() == 0 && dataCollection != null)
                             {
                                 parent.ResourceCollection[i + 1].ResourceDataSource = dataCollection;

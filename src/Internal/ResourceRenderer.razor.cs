@@ -97,9 +97,9 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         if (i + 1 < parent.ScheduleResources.Count)
                         {
                             var totalItems = new List<object>() as IEnumerable<object>;
-                            // Each following level is filtered by the values chosen at this
-                            // component's own level, not by the level directly above it.
-                            Array tempVal = (Array)parent.ResourceCollection[ResourceIndex].ResourceValue;
+                            // Each following level is filtered by the value or values held by the
+                            // level directly above it.
+                            Array tempVal = parent.ResourceCollection[i].ResourceValue as Array ?? new[] { parent.ResourceCollection[i].ResourceValue };
                             IEnumerable<object> bindingDataSource = parent.ResourceCollection[i + 1]?.DataSource;
 
                             // For each selected value, the child items whose group id string
@@ -109,7 +109,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                             // 1 and 2. A level with no DataSource ends up with an empty list.
                             for (int r = 0; r < tempVal.Length; r++)
                             {
-                                totalItems = bindingDataSource is not null ? totalItems.Union(bindingDataSource.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d).ToString() == tempVal.GetValue(r).ToString())).ToList() : totalItems;
+                                totalItems = bindingDataSource is not null ? totalItems.Union(bindingDataSource.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d)?.ToString() == tempVal.GetValue(r)?.ToString())).ToList() : totalItems;
                             }
                             parent.ResourceCollection[i + 1].ResourceDataSource = totalItems;
                             // Toggling, rather than setting true, makes the flag differ from its
@@ -146,7 +146,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                         if (i + 1 < parent.ScheduleResources.Count)
                         {
                             IEnumerable<object> bindingDataSource = parent.ResourceCollection[i + 1]?.DataSource;
-                            parent.ResourceCollection[i + 1].ResourceDataSource = parent.ResourceCollection[i + 1]?.DataSource.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d).ToString() == parent.ResourceCollection[i].ResourceValue.ToString());
+                            parent.ResourceCollection[i + 1].ResourceDataSource = parent.ResourceCollection[i + 1]?.DataSource.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d)?.ToString() == parent.ResourceCollection[i].ResourceValue?.ToString());
 
                             // If no child matches, the level falls back to its full DataSource
                             // instead of an empty list.
@@ -298,9 +298,9 @@ namespace Syncfusion.Blazor.Schedule.Internal
                     this.OnComplete();
                 }
 
-                // Re-materialises the option list as a List of ResItem. A list that is not a
-                // sequence of ResItem becomes null here.
-                parent.ResourceCollection[ResourceIndex].ResourceDataSource = (parent.ResourceCollection[ResourceIndex].ResourceDataSource as IEnumerable<ResItem>)?.Cast<ResItem>().ToList() as IEnumerable<object>;
+                // Re-materialises the option list as a List of ResItem, also when a change at an
+                // earlier level has rebuilt it as a list of objects.
+                parent.ResourceCollection[ResourceIndex].ResourceDataSource = parent.ResourceCollection[ResourceIndex].ResourceDataSource?.Cast<ResItem>().ToList() as IEnumerable<object>;
             }
         }
 
