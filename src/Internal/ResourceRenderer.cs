@@ -220,7 +220,7 @@ namespace Syncfusion.Blazor.Schedule.Internal
                                     dataSource = dataSource.Union(dataCollection.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d)?.ToString() == resValues.GetValue(j)?.ToString())).ToList();
                                 }
                             }
-                            parent.ResourceCollection[i + 1].ResourceDataSource = dataSource;
+                            parent.ResourceCollection[i + 1].ResourceDataSource = dataSource.Any() ? dataSource : dataCollection ?? dataSource;
                             parent.ScheduleResources[i + 1].IsRefresh = !parent.ScheduleResources[i + 1].IsRefresh;
                         }
                     }

@@ -106,12 +106,13 @@ namespace Syncfusion.Blazor.Schedule.Internal
                             // equals that value's string are unioned into the result, so items
                             // already collected are not added twice. For example, selections 1 and
                             // 2 against children with group ids 1, 2 and 3 keep the items with ids
-                            // 1 and 2. A level with no DataSource ends up with an empty list.
+                            // 1 and 2. A level with no DataSource ends up with an empty list, and
+                            // one with no matching child keeps its full DataSource, as at creation.
                             for (int r = 0; r < tempVal.Length; r++)
                             {
                                 totalItems = bindingDataSource is not null ? totalItems.Union(bindingDataSource.ToList().FindAll(d => DataUtil.GetObject(parent.ResourceCollection[i + 1]?.GroupIDField, d)?.ToString() == tempVal.GetValue(r)?.ToString())).ToList() : totalItems;
                             }
-                            parent.ResourceCollection[i + 1].ResourceDataSource = totalItems;
+                            parent.ResourceCollection[i + 1].ResourceDataSource = totalItems.Any() ? totalItems : bindingDataSource ?? totalItems;
                             // Toggling, rather than setting true, makes the flag differ from its
                             // previous value on every change.
                             parent.ScheduleResources[i + 1].IsRefresh = !parent.ScheduleResources[i + 1].IsRefresh;
